@@ -1,0 +1,12 @@
+namespace MyDIY;
+
+public class UpdateInfo
+{
+    public string latest_version { get; set; }
+
+    public string release_date { get; set; }
+
+    public string release_notes { get; set; }
+
+    public string download_url { get; set; }
+}
