@@ -1,0 +1,204 @@
+// Stand-in for .NET MAUI: the element tree (Element, VisualElement, View), name scopes and gestures.
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using Microsoft.Maui.Controls.Shapes;
+
+namespace Microsoft.Maui.Controls;
+
+public interface IView { }
+public interface IElement { }
+
+public class Element : BindableObject, IElement
+{
+    Element? _parent;
+
+    public Element? Parent
+    {
+        get => _parent;
+        set
+        {
+            if (_parent == value) return;
+            _parent = value;
+            OnParentSet();
+            if (!HasOwnContext) ContextChanged();
+            ResourcesChanged();
+        }
+    }
+
+    protected virtual void OnParentSet() { }
+    internal virtual void ResourcesChanged() { foreach (var c in LogicalChildren) c.ResourcesChanged(); }
+
+    internal override object? InheritedContext() => _parent?.BindingContext;
+    internal override IEnumerable<BindableObject> InheritingChildren() => LogicalChildren.Where(c => !c.HasOwnContext);
+
+    /// <summary>The children this element holds (content, layout children, items' views).</summary>
+    public virtual IEnumerable<Element> LogicalChildren => Enumerable.Empty<Element>();
+
+    internal Dictionary<string, object>? NameScope;
+
+    public T FindByName<T>(string name) where T : class => (FindByName(name) as T)!;
+
+    public object? FindByName(string name)
+    {
+        for (Element? e = this; e != null; e = e.Parent)
+            if (e.NameScope != null && e.NameScope.TryGetValue(name, out var found)) return found;
+        return null;
+    }
+
+    public IDispatcher Dispatcher => Controls.Dispatcher.Main;
+
+    internal void Adopt(Element? child) { if (child != null) child.Parent = this; }
+    internal void Release(Element? child) { if (child != null && child.Parent == this) child.Parent = null; }
+
+    internal IEnumerable<Element> Descendants()
+    {
+        foreach (var c in LogicalChildren)
+        {
+            yield return c;
+            foreach (var d in c.Descendants()) yield return d;
+        }
+    }
+}
+
+/// <summary>A list whose items become children of an owner element.</summary>
+public class ElementCollection<T> : ObservableCollection<T>
+{
+    readonly Element _owner;
+    internal ElementCollection(Element owner) => _owner = owner;
+
+    protected override void InsertItem(int index, T item) { base.InsertItem(index, item); _owner.Adopt(item as Element); }
+    protected override void SetItem(int index, T item) { _owner.Release(this[index] as Element); base.SetItem(index, item); _owner.Adopt(item as Element); }
+    protected override void RemoveItem(int index) { _owner.Release(this[index] as Element); base.RemoveItem(index); }
+    protected override void ClearItems() { foreach (var i in this) _owner.Release(i as Element); base.ClearItems(); }
+}
+
+public partial class VisualElement : Element, IView
+{
+    public static readonly BindableProperty IsVisibleProperty = BindableProperty.Of(typeof(VisualElement), nameof(IsVisible), typeof(bool), true);
+    public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Of(typeof(VisualElement), nameof(BackgroundColor), typeof(Color));
+    public static readonly BindableProperty OpacityProperty = BindableProperty.Of(typeof(VisualElement), nameof(Opacity), typeof(double), 1.0);
+    public static readonly BindableProperty IsEnabledProperty = BindableProperty.Of(typeof(VisualElement), nameof(IsEnabled), typeof(bool), true);
+    public static readonly BindableProperty ShadowProperty = BindableProperty.Of(typeof(VisualElement), nameof(Shadow), typeof(Shadow));
+
+    ResourceDictionary? _resources;
+    Style? _style;
+
+    public bool IsVisible { get => Get(true); set => Set(value); }
+    public bool IsEnabled { get => Get(true); set => Set(value); }
+    public bool InputTransparent { get => Get(false); set => Set(value); }
+    public double Opacity { get => Get(1.0); set => Set(value); }
+    public Color BackgroundColor { get => Get<Color>(null!); set => Set(value); }
+    public Brush Background { get => Get<Brush>(null!); set => Set(value); }
+    public double WidthRequest { get => Get(-1.0); set => Set(value); }
+    public double HeightRequest { get => Get(-1.0); set => Set(value); }
+    public double MinimumHeightRequest { get => Get(-1.0); set => Set(value); }
+    public double MaximumHeightRequest { get => Get(double.PositiveInfinity); set => Set(value); }
+    public double Width { get => Get(-1.0); private set => Set(value); }
+    public double Height { get => Get(-1.0); private set => Set(value); }
+    public double Scale { get => Get(1.0); set => Set(value); }
+    public double TranslationX { get => Get(0.0); set => Set(value); }
+    public double TranslationY { get => Get(0.0); set => Set(value); }
+    public Shadow Shadow { get => Get<Shadow>(null!); set => Set(value); }
+
+    public ResourceDictionary Resources
+    {
+        get => _resources ??= new ResourceDictionary { Owner = this };
+        set { _resources = value; if (value != null) value.Owner = this; ResourcesChanged(); }
+    }
+
+    internal bool HasResources => _resources != null;
+
+    public Style? Style
+    {
+        get => _style;
+        set { _style = value; value?.ApplyTo(this); OnPropertyChanged(); }
+    }
+
+    internal override void ResourcesChanged()
+    {
+        if (_style == null)
+        {
+            var implicitStyle = FindImplicitStyle();
+            implicitStyle?.ApplyTo(this);
+        }
+        base.ResourcesChanged();
+    }
+
+    Style? FindImplicitStyle()
+    {
+        for (Element? e = this; e != null; e = e.Parent)
+            if (e is VisualElement ve && ve.HasResources && ve.Resources.TryGetImplicit(GetType(), out var s)) return s;
+        return Application.Current?.Resources.TryGetImplicit(GetType(), out var st) == true ? st : null;
+    }
+
+    /// <summary>Looks a resource up through the parents, then the application.</summary>
+    internal bool TryFindResource(string key, out object? value)
+    {
+        for (Element? e = this; e != null; e = e.Parent)
+            if (e is VisualElement ve && ve.HasResources && ve.Resources.TryGetValue(key, out value)) return true;
+        if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value)) return true;
+        value = null;
+        return false;
+    }
+
+    public event EventHandler? SizeChanged;
+
+    /// <summary>The host lays the element out at a size: sets Width/Height and raises SizeChanged.</summary>
+    public void Layout(Rect bounds)
+    {
+        if (Width == bounds.Width && Height == bounds.Height) return;
+        Width = bounds.Width; Height = bounds.Height;
+        SizeChanged?.Invoke(this, EventArgs.Empty);
+    }
+}
+
+public class View : VisualElement
+{
+    public View() { GestureRecognizers = new ElementCollection<IGestureRecognizer>(this); }
+
+    public LayoutOptions HorizontalOptions { get => Get(LayoutOptions.Fill); set => Set(value); }
+    public LayoutOptions VerticalOptions { get => Get(LayoutOptions.Fill); set => Set(value); }
+    public Thickness Margin { get => Get(Thickness.Zero); set => Set(value); }
+    public IList<IGestureRecognizer> GestureRecognizers { get; }
+
+    public override IEnumerable<Element> LogicalChildren => GestureRecognizers.OfType<Element>();
+}
+
+public interface IGestureRecognizer { }
+
+public class GestureRecognizer : Element, IGestureRecognizer { }
+
+public class TappedEventArgs : EventArgs
+{
+    public TappedEventArgs(object? parameter) { Parameter = parameter; }
+    public object? Parameter { get; }
+}
+
+public class TapGestureRecognizer : GestureRecognizer
+{
+    public static readonly BindableProperty CommandProperty = BindableProperty.Of(typeof(TapGestureRecognizer), nameof(Command), typeof(System.Windows.Input.ICommand));
+    public static readonly BindableProperty CommandParameterProperty = BindableProperty.Of(typeof(TapGestureRecognizer), nameof(CommandParameter), typeof(object));
+
+    public int NumberOfTapsRequired { get => Get(1); set => Set(value); }
+    public System.Windows.Input.ICommand Command { get => Get<System.Windows.Input.ICommand>(null!); set => Set(value); }
+    public object CommandParameter { get => Get<object>(null!); set => Set(value); }
+    public event EventHandler<TappedEventArgs>? Tapped;
+
+    /// <summary>What a tap on the view does: the Tapped event, then the command.</summary>
+    public void SendTapped(View sender)
+    {
+        Tapped?.Invoke(sender, new TappedEventArgs(CommandParameter));
+        if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
+    }
+}
+
+public class PointerEventArgs : EventArgs { }
+
+public class PointerGestureRecognizer : GestureRecognizer
+{
+    public event EventHandler<PointerEventArgs>? PointerEntered;
+    public event EventHandler<PointerEventArgs>? PointerExited;
+
+    public void SendPointerEntered(View sender) => PointerEntered?.Invoke(sender, new PointerEventArgs());
+    public void SendPointerExited(View sender) => PointerExited?.Invoke(sender, new PointerEventArgs());
+}

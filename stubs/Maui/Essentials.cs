@@ -1,0 +1,275 @@
+// Stand-in for .NET MAUI Essentials: Preferences (a JSON file), FileSystem, MainThread and the dispatcher (the host's UI loop).
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace Microsoft.Maui.Storage
+{
+    public static class FileSystem
+    {
+        /// <summary>MYDIY_APPDATA, else ~/.local/share/MyDIY.</summary>
+        public static string AppDataDirectory
+        {
+            get
+            {
+                var dir = Environment.GetEnvironmentVariable("MYDIY_APPDATA");
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "MyDIY");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+
+        public static string CacheDirectory
+        {
+            get
+            {
+                var dir = Path.Combine(AppDataDirectory, "cache");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+    }
+
+    /// <summary>Key/value settings kept in preferences.json in the app-data folder.</summary>
+    public static class Preferences
+    {
+        static readonly object Gate = new();
+        static string FilePath => Path.Combine(FileSystem.AppDataDirectory, "preferences.json");
+
+        static JsonObject Load() =>
+            File.Exists(FilePath) ? JsonNode.Parse(File.ReadAllText(FilePath)) as JsonObject ?? new JsonObject() : new JsonObject();
+
+        public static T Get<T>(string key, T defaultValue)
+        {
+            lock (Gate)
+            {
+                var node = Load()[key];
+                if (node == null) return defaultValue;
+                try { return node.Deserialize<T>()!; } catch (JsonException) { return defaultValue; }
+            }
+        }
+
+        public static void Set<T>(string key, T value)
+        {
+            lock (Gate)
+            {
+                var all = Load();
+                all[key] = JsonSerializer.SerializeToNode(value);
+                File.WriteAllText(FilePath, all.ToJsonString());
+            }
+        }
+
+        public static bool ContainsKey(string key) { lock (Gate) return Load().ContainsKey(key); }
+
+        public static void Remove(string key)
+        {
+            lock (Gate)
+            {
+                var all = Load();
+                all.Remove(key);
+                File.WriteAllText(FilePath, all.ToJsonString());
+            }
+        }
+
+        public static void Clear() { lock (Gate) File.WriteAllText(FilePath, "{}"); }
+    }
+}
+
+namespace Microsoft.Maui.ApplicationModel
+{
+    public static class MainThread
+    {
+        public static bool IsMainThread => Controls.Dispatcher.Main.IsOnLoop;
+        public static void BeginInvokeOnMainThread(Action action) => Controls.Dispatcher.Main.Dispatch(action);
+
+        public static Task InvokeOnMainThreadAsync(Action action)
+        {
+            var tcs = new TaskCompletionSource();
+            BeginInvokeOnMainThread(() => { try { action(); tcs.SetResult(); } catch (Exception e) { tcs.SetException(e); } });
+            return tcs.Task;
+        }
+    }
+}
+
+namespace Microsoft.Maui.Dispatching { }
+
+namespace Microsoft.Maui.Controls
+{
+    public interface IDispatcher
+    {
+        bool IsDispatchRequired { get; }
+        bool Dispatch(Action action);
+        bool DispatchDelayed(TimeSpan delay, Action action);
+        IDispatcherTimer CreateTimer();
+    }
+
+    public interface IDispatcherTimer
+    {
+        TimeSpan Interval { get; set; }
+        bool IsRepeating { get; set; }
+        bool IsRunning { get; }
+        event EventHandler Tick;
+        void Start();
+        void Stop();
+    }
+
+    public static class DispatcherExtensions
+    {
+        public static void StartTimer(this IDispatcher dispatcher, TimeSpan interval, Func<bool> callback)
+        {
+            var timer = dispatcher.CreateTimer();
+            timer.Interval = interval;
+            timer.Tick += (_, _) => { if (!callback()) timer.Stop(); };
+            timer.Start();
+        }
+
+        public static Task DispatchAsync(this IDispatcher dispatcher, Action action) => ApplicationModel.MainThread.InvokeOnMainThreadAsync(action);
+    }
+
+    /// <summary>
+    /// The UI loop: one thread runs what is posted to it, in order. The host (or a test's driver) pumps it;
+    /// async continuations of the app come back to it through its SynchronizationContext.
+    /// </summary>
+    public sealed class Dispatcher : SynchronizationContext, IDispatcher
+    {
+        public static Dispatcher Main { get; } = new();
+
+        readonly BlockingCollection<Action> _queue = new();
+        int _loopThread = -1;
+        int _busy;
+
+        public bool IsOnLoop => Environment.CurrentManagedThreadId == _loopThread;
+        public bool IsDispatchRequired => !IsOnLoop;
+
+        public bool Dispatch(Action action) { _queue.Add(action); return true; }
+
+        public bool DispatchDelayed(TimeSpan delay, Action action)
+        {
+            Interlocked.Increment(ref _busy);
+            Task.Delay(delay).ContinueWith(_ => { Dispatch(action); Interlocked.Decrement(ref _busy); });
+            return true;
+        }
+
+        public IDispatcherTimer CreateTimer() => new Timer(this);
+
+        public override void Post(SendOrPostCallback d, object? state) => Dispatch(() => d(state));
+        public override void Send(SendOrPostCallback d, object? state)
+        {
+            if (IsOnLoop) d(state);
+            else ApplicationModel.MainThread.InvokeOnMainThreadAsync(() => d(state)).Wait();
+        }
+
+        /// <summary>Makes the calling thread the UI thread.</summary>
+        public void Attach()
+        {
+            _loopThread = Environment.CurrentManagedThreadId;
+            SetSynchronizationContext(this);
+        }
+
+        /// <summary>Runs posted work for at least <paramref name="duration"/>, then until nothing has come for a short while.</summary>
+        public void Run(TimeSpan duration, TimeSpan? settle = null)
+        {
+            var quiet = settle ?? TimeSpan.FromMilliseconds(150);
+            var end = DateTime.UtcNow + duration;
+            var lastWork = DateTime.UtcNow;
+            var cap = end + TimeSpan.FromSeconds(10);
+            while (true)
+            {
+                var now = DateTime.UtcNow;
+                if (now >= cap) break;
+                if (now >= end && now - lastWork >= quiet) break;
+                if (_queue.TryTake(out var action, 10))
+                {
+                    lastWork = DateTime.UtcNow;
+                    try { action(); }
+                    catch (Exception e) { UnhandledException?.Invoke(e); }
+                }
+            }
+        }
+
+        /// <summary>What the host does with an exception a posted action lets out (an async void handler's).</summary>
+        public Action<Exception>? UnhandledException { get; set; }
+
+        sealed class Timer : IDispatcherTimer
+        {
+            readonly Dispatcher _dispatcher;
+            CancellationTokenSource? _cts;
+            public Timer(Dispatcher dispatcher) => _dispatcher = dispatcher;
+            public TimeSpan Interval { get; set; }
+            public bool IsRepeating { get; set; } = true;
+            public bool IsRunning => _cts != null;
+            public event EventHandler? Tick;
+
+            public void Start()
+            {
+                if (_cts != null) return;
+                var cts = _cts = new CancellationTokenSource();
+                _ = Loop(cts.Token);
+            }
+
+            async Task Loop(CancellationToken token)
+            {
+                do
+                {
+                    try { await Task.Delay(Interval, token).ConfigureAwait(false); } catch (TaskCanceledException) { return; }
+                    if (token.IsCancellationRequested) return;
+                    _dispatcher.Dispatch(() => { if (!token.IsCancellationRequested) Tick?.Invoke(this, EventArgs.Empty); });
+                } while (IsRepeating && !token.IsCancellationRequested);
+                _cts = null;
+            }
+
+            public void Stop() { _cts?.Cancel(); _cts = null; }
+        }
+    }
+
+    /// <summary>Where alerts, action sheets and prompts go: the host prints and answers them.</summary>
+    public interface IHostUi
+    {
+        Task<bool> AlertAsync(string title, string message, string? accept, string cancel);
+        Task<string?> ActionSheetAsync(string title, string? cancel, string? destruction, string[] buttons);
+        Task<string?> PromptAsync(string title, string message, string accept, string cancel, string? placeholder, string? initialValue);
+    }
+
+    public static class HostUi
+    {
+        /// <summary>Set by the host; until then every alert is accepted and every prompt gets its initial value.</summary>
+        public static IHostUi Current { get; set; } = new AcceptAll();
+
+        sealed class AcceptAll : IHostUi
+        {
+            public Task<bool> AlertAsync(string title, string message, string? accept, string cancel) => Task.FromResult(accept != null);
+            public Task<string?> ActionSheetAsync(string title, string? cancel, string? destruction, string[] buttons) => Task.FromResult(buttons.FirstOrDefault());
+            public Task<string?> PromptAsync(string title, string message, string accept, string cancel, string? placeholder, string? initialValue) => Task.FromResult(initialValue);
+        }
+    }
+
+    public class Easing
+    {
+        readonly Func<double, double> _f;
+        public Easing(Func<double, double> f) => _f = f;
+        public double Ease(double v) => _f(v);
+        public static readonly Easing Linear = new(x => x);
+        public static readonly Easing CubicIn = new(x => x * x * x);
+        public static readonly Easing CubicOut = new(x => Math.Pow(x - 1, 3) + 1);
+        public static readonly Easing CubicInOut = new(x => x < 0.5 ? 4 * x * x * x : Math.Pow(2 * x - 2, 3) / 2 + 1);
+        public static readonly Easing SinIn = new(x => 1 - Math.Cos(x * Math.PI / 2));
+        public static readonly Easing SinOut = new(x => Math.Sin(x * Math.PI / 2));
+        public static readonly Easing SinInOut = new(x => -(Math.Cos(Math.PI * x) - 1) / 2);
+        public static readonly Easing SpringOut = new(x => (x - 1) * (x - 1) * ((1.7 + 1) * (x - 1) + 1.7) + 1);
+        public static readonly Easing BounceOut = new(x => x);
+    }
+
+    /// <summary>Animations set their end value and complete (no frames are drawn).</summary>
+    public static class ViewExtensions
+    {
+        public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing? easing = null) { view.Opacity = opacity; return Done(); }
+        public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing? easing = null) { view.Scale = scale; return Done(); }
+        public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing? easing = null)
+        { view.TranslationX = x; view.TranslationY = y; return Done(); }
+        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Done();
+        public static void CancelAnimations(this VisualElement view) { }
+        static Task<bool> Done() => Task.FromResult(false);
+    }
+}
