@@ -147,8 +147,7 @@ namespace Microsoft.Maui.Controls
 
         public bool DispatchDelayed(TimeSpan delay, Action action)
         {
-            Interlocked.Increment(ref _busy);
-            Task.Delay(delay).ContinueWith(_ => { Dispatch(action); Interlocked.Decrement(ref _busy); });
+            Task.Delay(delay).ContinueWith(_ => Dispatch(action));
             return true;
         }
 
@@ -168,19 +167,26 @@ namespace Microsoft.Maui.Controls
             SetSynchronizationContext(this);
         }
 
-        /// <summary>Runs posted work for at least <paramref name="duration"/>, then until nothing has come for a short while.</summary>
-        public void Run(TimeSpan duration, TimeSpan? settle = null)
+        /// <summary>Async void handlers running on the loop (their awaits count as pending work).</summary>
+        public override void OperationStarted() => Interlocked.Increment(ref _busy);
+        public override void OperationCompleted() => Interlocked.Decrement(ref _busy);
+
+        /// <summary>
+        /// Runs posted work for at least <paramref name="duration"/>, then while async handlers are still
+        /// running (ten seconds at most) and until nothing has come for a short while.
+        /// </summary>
+        public void Run(TimeSpan duration)
         {
-            var quiet = settle ?? TimeSpan.FromMilliseconds(150);
+            var quiet = TimeSpan.FromMilliseconds(50);
             var end = DateTime.UtcNow + duration;
-            var lastWork = DateTime.UtcNow;
             var cap = end + TimeSpan.FromSeconds(10);
+            var lastWork = DateTime.UtcNow;
             while (true)
             {
                 var now = DateTime.UtcNow;
                 if (now >= cap) break;
-                if (now >= end && now - lastWork >= quiet) break;
-                if (_queue.TryTake(out var action, 10))
+                if (now >= end && now - lastWork >= quiet && Volatile.Read(ref _busy) <= 0) break;
+                if (_queue.TryTake(out var action, 5))
                 {
                     lastWork = DateTime.UtcNow;
                     try { action(); }
