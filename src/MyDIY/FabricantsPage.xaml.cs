@@ -1,4 +1,5 @@
 using Microsoft.Maui.Graphics;
+using SQLite;
 
 namespace MyDIY;
 
@@ -6,12 +7,16 @@ public class ProduitCatalogue
 {
     public string Nom        { get; set; } = "";
     public string Famille    { get; set; } = "";
+    [Ignore]
     public Color  FamilleBg  { get; set; } = Colors.LightGray;
+    [Ignore]
     public Color  FamilleFg  { get; set; } = Colors.DarkGray;
 
     public bool   HasTypeBadge    { get; set; }
     public string TypeBadge       { get; set; } = "";
+    [Ignore]
     public Color  TypeBadgeBg     { get; set; } = Colors.Transparent;
+    [Ignore]
     public Color  TypeBadgeFg     { get; set; } = Colors.Transparent;
 
     public bool   HasAlert        { get; set; }

@@ -342,6 +342,7 @@ public partial class FabricantsPage : ContentPage
 
         ProductsList = new CollectionView
         {
+            ItemTemplate = CreateProduitTemplate(),
             EmptyView = new Label
             {
                 Text                    = "Aucun produit.\nAppuyez sur ＋ pour en ajouter.",
@@ -1005,7 +1006,7 @@ public partial class FabricantsPage : ContentPage
         {
             var modPanel = new VerticalStackLayout { Spacing = 4 };
             var (_, modEntry) = MakeFieldRow(modPanel, "PRODUIT *", "Ex : Vanille Bourbon");
-            modEntry.Text = "Open Mixologie";
+            modEntry.Text = brand?.Nom ?? "Open Mixologie";
             ModalFieldsPanel.Children.Add(modPanel);
         }
         else
@@ -1080,6 +1081,58 @@ public partial class FabricantsPage : ContentPage
     {
         ModalOverlay.IsVisible = false;
         _editingBrand = null;
+    }
+
+    // Après chaque enregistrement réussi : fermer la modale et recharger les listes
+    private void HandleFirstSave()
+    {
+        OnCloseModal(null, EventArgs.Empty);
+        LoadData();
+    }
+
+    // Un champ de la modale : libellé, puis l'Entry dans sa bordure (relue par OnConfirmModal)
+    private static (Label, Entry) MakeFieldRow(VerticalStackLayout panel, string label, string placeholder)
+    {
+        var lbl = new Label
+        {
+            Text             = label,
+            FontSize         = 10,
+            FontAttributes   = FontAttributes.Bold,
+            CharacterSpacing = 0.8,
+            TextColor        = Color.FromArgb("#64748B"),
+        };
+        var entry = new Entry
+        {
+            Placeholder      = placeholder,
+            PlaceholderColor = Color.FromArgb("#94A3B8"),
+            TextColor        = Color.FromArgb("#1E293B"),
+            FontSize         = 14,
+            BackgroundColor  = Colors.Transparent,
+        };
+        panel.Children.Add(lbl);
+        panel.Children.Add(new Border
+        {
+            Stroke          = new SolidColorBrush(Color.FromArgb("#E2E8F0")),
+            StrokeThickness = 1.5,
+            StrokeShape     = new Microsoft.Maui.Controls.Shapes.RoundRectangle { CornerRadius = 10 },
+            Padding         = new Thickness(12, 0),
+            HeightRequest   = 46,
+            Content         = entry,
+        });
+        return (lbl, entry);
+    }
+
+    // Double tap sur une fiche : la modifier (recette Mixo, enregistrée par UpdateProduct)
+    private void OnProduitTapped(ProduitCatalogue produit)
+    {
+        if (produit is not ProductDIY p) return;
+        _editingBrand         = new FabricantDIY { Id = p.Id, Nom = p.Nom };
+        _modalIsFabricant     = false;
+        EntryPseudo.Text      = p.CreeParNom;
+        ModalFieldsPanel.IsVisible = true;
+        BuildModalTypePanel();
+        RebuildModalFields(_editingBrand);
+        ModalOverlay.IsVisible = true;
     }
 }
 
