@@ -16,6 +16,12 @@ public partial class LearningTracker
     // ── Session counter (for the page's elapsed timer) ────────
     private int _elapsedSeconds;
 
+    // ── Session totals (read by GetSession) ───────────────────
+    private readonly List<CoilSession> _sessions = new();
+    private double _avgSessionWatts;
+    private double _sessionEfficiency;
+    private int _totalMinutes;
+
     public LearningTracker()
     {
         _dir = Path.Combine(FileSystem.AppDataDirectory, "CoilMaster");

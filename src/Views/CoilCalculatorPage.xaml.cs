@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Microsoft.Maui.Graphics;
 
 namespace MyDIY;
@@ -202,7 +203,7 @@ public partial class CoilCalculatorPage : ContentPage
     {
         var val = Math.Round(e.NewValue, 2);
         LblSliderOhm.Text = $"{val:F2} Ω";
-        EntryTargetOhm.Text = val.ToString("F2");
+        EntryTargetOhm.Text = val.ToString("F2", CultureInfo.InvariantCulture);
         RecalculateAll();
     }
 
@@ -221,9 +222,9 @@ public partial class CoilCalculatorPage : ContentPage
     private void RecalculateAll()
     {
         // ── Parse input values ───────────────────────────────────────
-        double.TryParse(EntryWireDiameter.Text?.Replace(",", "."), out double wireDia);
-        double.TryParse(EntryInnerDiameter.Text?.Replace(",", "."), out double innerDia);
-        double.TryParse(EntryVoltage.Text?.Replace(",", "."), out double voltage);
+        double.TryParse(EntryWireDiameter.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double wireDia);
+        double.TryParse(EntryInnerDiameter.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double innerDia);
+        double.TryParse(EntryVoltage.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double voltage);
 
         // Valeurs par défaut
         if (wireDia <= 0) wireDia = 0.4;
@@ -273,7 +274,7 @@ public partial class CoilCalculatorPage : ContentPage
 
         // Entered resistance ou résistance par wrap
         double coilOhm;
-        if (double.TryParse(EntryKnownOhm.Text?.Replace(",", "."), out double known) && known > 0)
+        if (double.TryParse(EntryKnownOhm.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double known) && known > 0)
         {
             coilOhm = known;
         }
@@ -298,7 +299,7 @@ public partial class CoilCalculatorPage : ContentPage
     // ── Wraps needed for target Ω ────────────────────────────────────
     private void CalcWraps(double wrapLen, double ohmsPerMeter, double voltage)
     {
-        double.TryParse(EntryTargetOhm.Text?.Replace(",", "."), out double target);
+        double.TryParse(EntryTargetOhm.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double target);
         if (target <= 0) target = 0.3;
 
         // Cible effective du coil unique (avant config)
@@ -323,7 +324,7 @@ public partial class CoilCalculatorPage : ContentPage
     // ── Fil needed for target Ω ──────────────────────────────────────
     private void CalcWireLength(double wrapLen, double ohmsPerMeter)
     {
-        double.TryParse(EntryTargetOhmWire.Text?.Replace(",", "."), out double targetOhm);
+        double.TryParse(EntryTargetOhmWire.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double targetOhm);
         double.TryParse(EntryWrapsWire.Text, out double wraps);
         if (targetOhm <= 0) targetOhm = 0.3;
         if (wraps <= 0) wraps = 7;
@@ -346,7 +347,7 @@ public partial class CoilCalculatorPage : ContentPage
     private void CalcSurface(double wireDia, double innerDia, double voltage)
     {
         double.TryParse(EntryWrapsSurface.Text, out double wraps);
-        double.TryParse(EntrySpacing.Text?.Replace(",", "."), out double spacing);
+        double.TryParse(EntrySpacing.Text?.Replace(",", "."), CultureInfo.InvariantCulture, out double spacing);
 
         if (wraps <= 0) wraps = 7;
 

@@ -154,6 +154,8 @@ public partial class VisualElement : Element, IView
 
 public class View : VisualElement
 {
+    public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Of(typeof(View), nameof(HorizontalOptions), typeof(LayoutOptions), LayoutOptions.Fill);
+
     public View() { GestureRecognizers = new ElementCollection<IGestureRecognizer>(this); }
 
     public LayoutOptions HorizontalOptions { get => Get(LayoutOptions.Fill); set => Set(value); }

@@ -5,9 +5,6 @@ namespace MyDIY;
 public partial class CoilProPage : ContentPage
 {
     // ── Matériaux ─────────────────────────────────────────────────
-    private record MatData(string Nom, double Resistivity, double TCR,
-                           string Color, string Emoji, string Mode, string Desc);
-
     private string _materiau = "Kanthal A1";
     private string _typeCoil = "Single";
     private string _meche    = "Coton";
