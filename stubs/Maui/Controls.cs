@@ -392,21 +392,29 @@ public class CollectionView : View
 
     public override IEnumerable<Element> LogicalChildren => _itemViews.Concat(base.LogicalChildren);
 
-    void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+    void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        // An item added at the end only adds its own view
+        if (e.Action == NotifyCollectionChangedAction.Add && e.NewStartingIndex == _itemViews.Count)
+            foreach (var item in e.NewItems!) AddView(item);
+        else Rebuild();
+    }
 
     void Rebuild()
     {
         foreach (var v in _itemViews) Release(v);
         _itemViews.Clear();
         if (ItemsSource == null) return;
-        foreach (var item in ItemsSource.Cast<object>().ToList())
-        {
-            var template = ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, this) : ItemTemplate;
-            var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
-            view.BindingContext = item;
-            _itemViews.Add(view);
-            Adopt(view);
-        }
+        foreach (var item in ItemsSource.Cast<object>().ToList()) AddView(item);
+    }
+
+    void AddView(object? item)
+    {
+        var template = ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, this) : ItemTemplate;
+        var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+        view.BindingContext = item;
+        _itemViews.Add(view);
+        Adopt(view);
     }
 
     public void ScrollTo(object item, object? group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }

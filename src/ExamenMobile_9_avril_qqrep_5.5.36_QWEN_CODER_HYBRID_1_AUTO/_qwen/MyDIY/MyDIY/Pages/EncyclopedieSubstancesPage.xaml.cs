@@ -8,7 +8,7 @@ namespace MyDIY;
 /// </summary>
 public partial class EncyclopedieSubstancesPage : ContentPage
 {
-    private static List<SubstanceEntry> BuildDatabase()
+    internal static List<SubstanceEntry> BuildDatabase()
     {
         var l = new List<SubstanceEntry>();
 
