@@ -367,7 +367,7 @@ public class CollectionView : View
     }
 
     public DataTemplate ItemTemplate { get => Get<DataTemplate>(null!); set { Set(value); Rebuild(); } }
-    public object EmptyView { get => Get<object>(null!); set => Set(value); }
+    public object EmptyView { get => Get<object>(null!); set { Release(EmptyView as Element); Set(value); Adopt(value as Element); } }
     public IItemsLayout ItemsLayout { get => Get<IItemsLayout>(null!); set => Set(value); }
     public SelectionMode SelectionMode { get => Get(SelectionMode.None); set => Set(value); }
     public ItemSizingStrategy ItemSizingStrategy { get => Get(ItemSizingStrategy.MeasureAllItems); set => Set(value); }
@@ -390,7 +390,9 @@ public class CollectionView : View
     /// <summary>One view per item, in order.</summary>
     public IReadOnlyList<View> ItemViews => _itemViews;
 
-    public override IEnumerable<Element> LogicalChildren => _itemViews.Concat(base.LogicalChildren);
+    /// <summary>The item views, or the empty view when there is no item.</summary>
+    public override IEnumerable<Element> LogicalChildren =>
+        (_itemViews.Count == 0 && EmptyView is View empty ? new Element[] { empty } : (IEnumerable<Element>)_itemViews).Concat(base.LogicalChildren);
 
     void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e) => Rebuild();
 

@@ -176,6 +176,7 @@ public static class XamlLoader
             if (ev != null) { _events.Add((target, ev, value)); return; }
             var prop = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance)
                 ?? throw new InvalidOperationException($"{type.Name} has no property {name} (line {Line(el)})");
+            if (!prop.CanWrite && type.GetConstructors().Any(c => c.GetParameters().Any(p => Cap(p.Name!) == name))) return; // given to the constructor
             if (value.StartsWith('{') && !value.StartsWith("{}"))
             {
                 var ext = Markup(value, el, prop.PropertyType);

@@ -52,6 +52,6 @@ public class ModuleItem : INotifyPropertyChanged
     public Color IconBgColor => IsInstalled ? Color.FromArgb("#ECFDF5") : Color.FromArgb("#F1F5F9");
 
     public event PropertyChangedEventHandler PropertyChanged;
-    public void NotifyChange() => OnPropertyChanged(nameof(IsInstalled));
+    public void NotifyChange() => IsInstalled = IsInstalled; // le setter signale tout ce que la carte affiche
     private void OnPropertyChanged([CallerMemberName] string name = "") => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace MyDIY;
@@ -92,11 +93,11 @@ public partial class SafetyCheckerPage : ContentPage
     void RecalcAll()
     {
         // Lire les entrées
-        double.TryParse(EntryModVoltage.Text?.Replace(",","."),  out double modVoltage);
-        double.TryParse(EntryModWatts.Text?.Replace(",","."),    out double modWatts);
-        double.TryParse(EntryBatteryCDR.Text?.Replace(",","."),  out double battCDR);
-        double.TryParse(EntryBuildOhm.Text?.Replace(",","."),    out double buildOhm);
-        double.TryParse(EntryBuildWatts.Text?.Replace(",","."),  out double buildWatts);
+        double.TryParse(EntryModVoltage.Text?.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture,  out double modVoltage);
+        double.TryParse(EntryModWatts.Text?.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture,    out double modWatts);
+        double.TryParse(EntryBatteryCDR.Text?.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture,  out double battCDR);
+        double.TryParse(EntryBuildOhm.Text?.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture,    out double buildOhm);
+        double.TryParse(EntryBuildWatts.Text?.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture,  out double buildWatts);
 
         // Valeurs par défaut sûres
         if (modVoltage <= 0) modVoltage = 4.2;
@@ -106,7 +107,7 @@ public partial class SafetyCheckerPage : ContentPage
         if (buildWatts <= 0) buildWatts = 60;
 
         // ---- Tension réelle sur la résistance ----
-        double voltage = _modType == "Serie" ? modVoltage * 2 : modVoltage;
+        double voltage = modVoltage;
 
         // ---- Courant total (toutes les batteries en //) ----
         double totalCDR    = battCDR * _battCount;
