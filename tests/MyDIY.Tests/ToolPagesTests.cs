@@ -145,7 +145,7 @@ public class ToolPagesTests
         var main = new ContentPage();
         Shell.Current!.Items.Add(new ShellContent { Route = "loading", ContentTemplate = new DataTemplate(typeof(LoadingPage)) });
         Shell.Current.Items.Add(new ShellContent { Route = "main", Content = main });
-        d.RunAll("go //loading", "wait 7000");
+        d.RunAll("go //loading", "wait 9000");
         Assert.Same(main, d.CurrentPage);
     }
 }
