@@ -47,6 +47,13 @@ public class Span : Element
 public class Button : View
 {
     public static readonly BindableProperty TextProperty = BindableProperty.Of(typeof(Button), nameof(Text), typeof(string));
+    public static readonly BindableProperty TextColorProperty = BindableProperty.Of(typeof(Button), nameof(TextColor), typeof(Color));
+    public static readonly BindableProperty FontSizeProperty = BindableProperty.Of(typeof(Button), nameof(FontSize), typeof(double), 14.0);
+    public static readonly BindableProperty FontAttributesProperty = BindableProperty.Of(typeof(Button), nameof(FontAttributes), typeof(FontAttributes));
+    public static readonly BindableProperty BorderColorProperty = BindableProperty.Of(typeof(Button), nameof(BorderColor), typeof(Color));
+    public static readonly BindableProperty BorderWidthProperty = BindableProperty.Of(typeof(Button), nameof(BorderWidth), typeof(double));
+    public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Of(typeof(Button), nameof(CornerRadius), typeof(int), -1);
+    public static readonly BindableProperty PaddingProperty = BindableProperty.Of(typeof(Button), nameof(Padding), typeof(Thickness));
 
     public string Text { get => Get<string>(null!); set => Set(value); }
     public Color TextColor { get => Get<Color>(null!); set => Set(value); }
@@ -345,11 +352,14 @@ public class SelectionChangedEventArgs : EventArgs
     public IReadOnlyList<object> CurrentSelection { get; }
 }
 
-/// <summary>Shows each item through its template; the item views are kept as children and rebuilt when the source changes.</summary>
-public class CollectionView : View
+public class ItemsView : View
 {
-    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Of(typeof(CollectionView), nameof(ItemsSource), typeof(IEnumerable));
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Of(typeof(ItemsView), "ItemsSource", typeof(IEnumerable));
+}
 
+/// <summary>Shows each item through its template; the item views are kept as children and rebuilt when the source changes.</summary>
+public class CollectionView : ItemsView
+{
     readonly List<View> _itemViews = new();
     INotifyCollectionChanged? _watched;
 

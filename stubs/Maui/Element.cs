@@ -79,6 +79,9 @@ public partial class VisualElement : Element, IView
     public static readonly BindableProperty OpacityProperty = BindableProperty.Of(typeof(VisualElement), nameof(Opacity), typeof(double), 1.0);
     public static readonly BindableProperty IsEnabledProperty = BindableProperty.Of(typeof(VisualElement), nameof(IsEnabled), typeof(bool), true);
     public static readonly BindableProperty ShadowProperty = BindableProperty.Of(typeof(VisualElement), nameof(Shadow), typeof(Shadow));
+    public static readonly BindableProperty BackgroundProperty = BindableProperty.Of(typeof(VisualElement), nameof(Background), typeof(Brush));
+    public static readonly BindableProperty WidthRequestProperty = BindableProperty.Of(typeof(VisualElement), nameof(WidthRequest), typeof(double), -1.0);
+    public static readonly BindableProperty HeightRequestProperty = BindableProperty.Of(typeof(VisualElement), nameof(HeightRequest), typeof(double), -1.0);
 
     ResourceDictionary? _resources;
     Style? _style;

@@ -9,4 +9,64 @@ namespace MyDIY;
 [QueryProperty(nameof(RecetteId), "id")]
 public partial class FormulationPage : ContentPage, INotifyPropertyChanged
 {
+    // ── Saisie en cours ──────────────────────────────────────
+    private string editField = "";   // "PCT" | "ML" | "G"
+    private Entry? editFieldGrams, editFieldMl, editFieldPercent;
+    private int LastLoadedRecipeId { get; set; }
+
+    private Color ColorLab(string cle) => (Color)Resources[cle];
+
+    // ── Stock → formule ──────────────────────────────────────
+    private View ArticleStock()
+    {
+        var nom = new Label { FontSize = 13, TextColor = ColorLab("LabText"), Padding = new Thickness(16, 10) };
+        nom.SetBinding(Label.TextProperty, nameof(Ingredient.Nom));
+        return nom;
+    }
+    private void OnStockSelected(object? sender, SelectionChangedEventArgs e)
+    {
+        if (e.CurrentSelection.FirstOrDefault() is not Ingredient i) return;
+        RecipeLines.Add(new RecipeLine { Nom = i.Nom });
+        ((CollectionView)sender!).SelectedItem = null;
+    }
+
+    // ── Ligne de formule : nom, %, ml, g ─────────────────────
+    private View LigneRecette()
+    {
+        var ligne = new Grid
+        {
+            ColumnDefinitions =
+            {
+                new ColumnDefinition(GridLength.Star),
+                new ColumnDefinition(new GridLength(76)),
+                new ColumnDefinition(new GridLength(76)),
+                new ColumnDefinition(new GridLength(80))
+            },
+            Padding = new Thickness(16, 6),
+            ColumnSpacing = 6
+        };
+        var nom = new Label { FontSize = 13, FontAttributes = FontAttributes.Bold, TextColor = ColorLab("LabText"), VerticalOptions = LayoutOptions.Center };
+        nom.SetBinding(Label.TextProperty, nameof(RecipeLine.Nom));
+        ligne.Add(nom, 0);
+        ligne.Add(ChampLigne("PCT", nameof(RecipeLine.PourcentageIngredient), "{0:0.#}"), 1);
+        ligne.Add(ChampLigne("ML", nameof(RecipeLine.VolumeDispenseMl), "{0:0.#}"), 2);
+        ligne.Add(ChampLigne("G", nameof(RecipeLine.GramsRequis), "{0:0.##}"), 3);
+        return ligne;
+    }
+    private Entry ChampLigne(string field, string chemin, string format)
+    {
+        var champ = new Entry { Style = (Style)Resources["FieldEntry"] };
+        champ.SetBinding(Entry.TextProperty, chemin, BindingMode.OneWay, stringFormat: format);
+        champ.TextChanged += (s, e) =>
+        {
+            // Seule la saisie compte : ni la création de la ligne, ni les recalculs
+            if (_updatingFrom == 1 || e.OldTextValue == null || !double.TryParse(e.NewTextValue, out var v)) return;
+            editField = field;
+            Dispatch(field, v, (RecipeLine)champ.BindingContext);
+            _updatingFrom = 1;
+            try { MettreAJourTotaux(); }
+            finally { _updatingFrom = 0; }
+        };
+        return champ;
+    }
 }

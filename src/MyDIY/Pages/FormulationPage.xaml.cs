@@ -337,6 +337,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
 
         RecipeCollection = new CollectionView
         {
+            ItemTemplate = new DataTemplate(LigneRecette),
             EmptyView = new VerticalStackLayout
             {
                 HorizontalOptions = LayoutOptions.Center,
@@ -512,6 +513,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
 
         var listeStock = new CollectionView
         {
+            SelectionMode = SelectionMode.Single,
+            ItemTemplate = new DataTemplate(ArticleStock),
             EmptyView = new VerticalStackLayout
             {
                 HorizontalOptions = LayoutOptions.Center,
@@ -526,6 +529,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
             }
         };
         listeStock.SetBinding(ItemsView.ItemsSourceProperty, new Binding(nameof(StockFiltré)));
+        listeStock.SelectionChanged += OnStockSelected;
 
         var grilleStock = new Grid
         {
@@ -765,7 +769,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     }
     private void OnCatMixoClicked(object sender, EventArgs e)
     {
-        CategorieActive = "Mixo";
+        CategorieActive = "Mixologie";
         BtnCatDIY.Style = (Style)Resources["CatChip"];
         BtnCatDIY.BackgroundColor = Colors.White;
         BtnCatDIY.TextColor = ColorLab("LabMuted");
