@@ -50,7 +50,7 @@ public partial class MainPage : ContentPage
         {
             using var client = new HttpClient();
             
-            var remoteInfo = await client.GetFromJsonAsync<SimpleUpdateInfo>("https://updates.example/api_mydiy/version.json");
+            var remoteInfo = await client.GetFromJsonAsync<SimpleUpdateInfo>($"{MauiProgram.DevUrl.TrimEnd('/')}/api_mydiy/version.json");
 
             if (remoteInfo != null && remoteInfo.latest_version != CURRENT_VERSION)
             {

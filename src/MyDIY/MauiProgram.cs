@@ -7,7 +7,7 @@ using MyDIY.Services;
 
 namespace MyDIY;
 
-public static class MauiProgram
+public static partial class MauiProgram
 {
     public static MauiApp CreateMauiApp()
     {

@@ -17,7 +17,7 @@ public partial class AppShell : Shell
         Routing.RegisterRoute("formulation", typeof(FormulationPage));
         Routing.RegisterRoute("nicotine", typeof(NicotinePage));
         Routing.RegisterRoute("dilution", typeof(DilutionPage));
-        Routing.RegisterRoute("pgvg", typeof(PgVgPage));
+        Routing.RegisterRoute("pgvg", typeof(PgVgProPage));
         Routing.RegisterRoute("convert", typeof(ConvertPage));
         Routing.RegisterRoute("labels", typeof(LabelsPage));
         Routing.RegisterRoute("coil", typeof(CoilCalculatorPage));
@@ -38,5 +38,7 @@ public partial class AppShell : Shell
         Routing.RegisterRoute("accupro", typeof(AccuProPage));
         Routing.RegisterRoute("glossairemol", typeof(GlossaireMoleculairePage));
         Routing.RegisterRoute("share", typeof(SharePage));
+        Routing.RegisterRoute("comparateur", typeof(ComparateurPage));
+        Routing.RegisterRoute("autonomie", typeof(AutonomiePage));
     }
 }
