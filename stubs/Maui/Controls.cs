@@ -47,6 +47,13 @@ public class Span : Element
 public class Button : View
 {
     public static readonly BindableProperty TextProperty = BindableProperty.Of(typeof(Button), nameof(Text), typeof(string));
+    public static readonly BindableProperty TextColorProperty = BindableProperty.Of(typeof(Button), nameof(TextColor), typeof(Color));
+    public static readonly BindableProperty FontSizeProperty = BindableProperty.Of(typeof(Button), nameof(FontSize), typeof(double), 14.0);
+    public static readonly BindableProperty FontAttributesProperty = BindableProperty.Of(typeof(Button), nameof(FontAttributes), typeof(FontAttributes));
+    public static readonly BindableProperty BorderColorProperty = BindableProperty.Of(typeof(Button), nameof(BorderColor), typeof(Color));
+    public static readonly BindableProperty BorderWidthProperty = BindableProperty.Of(typeof(Button), nameof(BorderWidth), typeof(double));
+    public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Of(typeof(Button), nameof(CornerRadius), typeof(int), -1);
+    public static readonly BindableProperty PaddingProperty = BindableProperty.Of(typeof(Button), nameof(Padding), typeof(Thickness));
 
     public string Text { get => Get<string>(null!); set => Set(value); }
     public Color TextColor { get => Get<Color>(null!); set => Set(value); }
@@ -345,11 +352,14 @@ public class SelectionChangedEventArgs : EventArgs
     public IReadOnlyList<object> CurrentSelection { get; }
 }
 
-/// <summary>Shows each item through its template; the item views are kept as children and rebuilt when the source changes.</summary>
-public class CollectionView : View
+public class ItemsView : View
 {
-    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Of(typeof(CollectionView), nameof(ItemsSource), typeof(IEnumerable));
+    public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Of(typeof(ItemsView), "ItemsSource", typeof(IEnumerable));
+}
 
+/// <summary>Shows each item through its template; the item views are kept as children and rebuilt when the source changes.</summary>
+public class CollectionView : ItemsView
+{
     readonly List<View> _itemViews = new();
     INotifyCollectionChanged? _watched;
 
@@ -367,7 +377,7 @@ public class CollectionView : View
     }
 
     public DataTemplate ItemTemplate { get => Get<DataTemplate>(null!); set { Set(value); Rebuild(); } }
-    public object EmptyView { get => Get<object>(null!); set => Set(value); }
+    public object EmptyView { get => Get<object>(null!); set { Release(EmptyView as Element); Set(value); Adopt(value as Element); } }
     public IItemsLayout ItemsLayout { get => Get<IItemsLayout>(null!); set => Set(value); }
     public SelectionMode SelectionMode { get => Get(SelectionMode.None); set => Set(value); }
     public ItemSizingStrategy ItemSizingStrategy { get => Get(ItemSizingStrategy.MeasureAllItems); set => Set(value); }
@@ -390,23 +400,33 @@ public class CollectionView : View
     /// <summary>One view per item, in order.</summary>
     public IReadOnlyList<View> ItemViews => _itemViews;
 
-    public override IEnumerable<Element> LogicalChildren => _itemViews.Concat(base.LogicalChildren);
+    /// <summary>The item views, or the empty view when there is no item.</summary>
+    public override IEnumerable<Element> LogicalChildren =>
+        (_itemViews.Count == 0 && EmptyView is View empty ? new Element[] { empty } : (IEnumerable<Element>)_itemViews).Concat(base.LogicalChildren);
 
-    void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+    void OnItemsChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        // An item added at the end only adds its own view
+        if (e.Action == NotifyCollectionChangedAction.Add && e.NewStartingIndex == _itemViews.Count)
+            foreach (var item in e.NewItems!) AddView(item);
+        else Rebuild();
+    }
 
     void Rebuild()
     {
         foreach (var v in _itemViews) Release(v);
         _itemViews.Clear();
         if (ItemsSource == null) return;
-        foreach (var item in ItemsSource.Cast<object>().ToList())
-        {
-            var template = ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, this) : ItemTemplate;
-            var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
-            view.BindingContext = item;
-            _itemViews.Add(view);
-            Adopt(view);
-        }
+        foreach (var item in ItemsSource.Cast<object>().ToList()) AddView(item);
+    }
+
+    void AddView(object? item)
+    {
+        var template = ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, this) : ItemTemplate;
+        var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+        view.BindingContext = item;
+        _itemViews.Add(view);
+        Adopt(view);
     }
 
     public void ScrollTo(object item, object? group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
