@@ -7,7 +7,7 @@ public class Database
 {
     public static Database Instance { get; } = new();
 
-    private readonly SQLiteConnection _db = new(Path.Combine(FileSystem.AppDataDirectory, "mydiy.db3"));
+    private readonly SQLiteConnection _db = DatabaseService.Ouvrir();
 
     private Database()
     {

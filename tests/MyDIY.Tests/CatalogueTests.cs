@@ -45,4 +45,51 @@ public class CatalogueTests
         Assert.Contains(mixo, shown);
         Assert.DoesNotContain(diy, shown);
     }
+
+    static Ingredient Arome(string nom, string famille, int stock) =>
+        new() { Nom = nom, Type = "Arôme", FamilleArome = famille, QuantiteStock = stock, StockAlerteSeuil = 10, IsDiy = true };
+
+    [Fact]
+    public async Task Un_arome_ajoute_est_liste_et_compte_dans_le_stock()
+    {
+        var nom = Unique("Rose");
+        var d = TestApp.Show(new AromesPage(new ProductDatabaseService()));
+        var avant = (await new DatabaseService().GetStockAromesAsync()).Count;
+        var shown = d.RunAll("tap BtnAjouter", $"type EntryNom {nom}", "type EntryMarque Flavo", "tap 🌸 Floral",
+            "type EntryQuantite 40", "type EntryDosage 3", "tap BtnConfirmAdd", "show");
+        Assert.Contains($"Label - {nom}\n    Label - Flavo\n    Label - Floral\n    Label - 3%\n    Label - 40\n    Label - Idéal\n", shown);
+        Assert.Equal(avant + 1, (await new DatabaseService().GetStockAromesAsync()).Count);
+    }
+
+    [Fact]
+    public void L_ajout_refuse_un_arome_sans_nom()
+    {
+        var service = new ProductDatabaseService();
+        var d = TestApp.Show(new AromesPage(service));
+        var avant = service.DbIngredients.Count;
+        d.RunAll("tap BtnAjouter", "tap BtnConfirmAdd");
+        Assert.Equal(["ALERT Erreur | Veuillez saisir le nom de l'arôme. | OK -> OK"], d.Alerts);
+        Assert.Equal(avant, service.DbIngredients.Count);
+    }
+
+    [Fact]
+    public async Task Les_aromes_se_filtrent_par_famille_etat_et_recherche()
+    {
+        var (tabac, vide) = (Unique("Tabac"), Unique("Vide"));
+        var service = new ProductDatabaseService();
+        await service.AddAromeAsync(Arome(tabac, "Tabac", 50));
+        await service.AddAromeAsync(Arome(vide, "Gourmand", 0));
+        var d = TestApp.Show(new AromesPage(service));
+        foreach (var (commandes, montre, cache) in new[]
+        {
+            (new[] { "tap 🍂 Tabac" }, tabac, vide),
+            (new[] { "tap Tous", "tap Solde" }, vide, tabac),
+            (new[] { "tap Effacer", $"type SearchTerminal {tabac[^6..]}" }, tabac, vide),
+        })
+        {
+            var shown = d.RunAll([.. commandes, "show"]);
+            Assert.Contains(montre, shown);
+            Assert.DoesNotContain(cache, shown);
+        }
+    }
 }

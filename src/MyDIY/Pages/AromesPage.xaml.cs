@@ -366,7 +366,7 @@ public partial class AromesPage : ContentPage
         if (Shell.Current != null)
             Shell.Current.GoToAsync("//CataloguePage");
         else
-            MMAlert.Current?.MainPage = new NavigationPage(new CataloguePage(_db));
+            MMAlert.Current?.MainPage = new NavigationPage(new FabricantsPage());
     }
 
     private void OnAddClicked(object? sender, EventArgs e)
