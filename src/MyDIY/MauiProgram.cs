@@ -22,6 +22,7 @@ public static partial class MauiProgram
 
         // Services
         builder.Services.AddSingleton<DatabaseService>();
+        builder.Services.AddSingleton<ProductDatabaseService>();
         
         // Pages
         builder.Services.AddTransient<RecettesPage>();
