@@ -2,7 +2,7 @@ namespace MyDIY;
 
 public class UpdateInfo
 {
-    public string latest_version { get; set; }
+    public string Latest_Version { get; set; }
 
     public string release_date { get; set; }
 

@@ -47,6 +47,11 @@ public class Span : Element
 public class Button : View
 {
     public static readonly BindableProperty TextProperty = BindableProperty.Of(typeof(Button), nameof(Text), typeof(string));
+    public static readonly BindableProperty TextColorProperty = BindableProperty.Of(typeof(Button), nameof(TextColor), typeof(Color));
+    public static readonly BindableProperty FontSizeProperty = BindableProperty.Of(typeof(Button), nameof(FontSize), typeof(double), 14.0);
+    public static readonly BindableProperty FontAttributesProperty = BindableProperty.Of(typeof(Button), nameof(FontAttributes), typeof(FontAttributes));
+    public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Of(typeof(Button), nameof(CornerRadius), typeof(int), -1);
+    public static readonly BindableProperty PaddingProperty = BindableProperty.Of(typeof(Button), nameof(Padding), typeof(Thickness));
 
     public string Text { get => Get<string>(null!); set => Set(value); }
     public Color TextColor { get => Get<Color>(null!); set => Set(value); }

@@ -79,6 +79,7 @@ public partial class VisualElement : Element, IView
     public static readonly BindableProperty OpacityProperty = BindableProperty.Of(typeof(VisualElement), nameof(Opacity), typeof(double), 1.0);
     public static readonly BindableProperty IsEnabledProperty = BindableProperty.Of(typeof(VisualElement), nameof(IsEnabled), typeof(bool), true);
     public static readonly BindableProperty ShadowProperty = BindableProperty.Of(typeof(VisualElement), nameof(Shadow), typeof(Shadow));
+    public static readonly BindableProperty HeightRequestProperty = BindableProperty.Of(typeof(VisualElement), nameof(HeightRequest), typeof(double), -1.0);
 
     ResourceDictionary? _resources;
     Style? _style;
@@ -154,6 +155,10 @@ public partial class VisualElement : Element, IView
 
 public class View : VisualElement
 {
+    public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Of(typeof(View), nameof(HorizontalOptions), typeof(LayoutOptions), LayoutOptions.Fill);
+    public static readonly BindableProperty VerticalOptionsProperty = BindableProperty.Of(typeof(View), nameof(VerticalOptions), typeof(LayoutOptions), LayoutOptions.Fill);
+    public static readonly BindableProperty MarginProperty = BindableProperty.Of(typeof(View), nameof(Margin), typeof(Thickness));
+
     public View() { GestureRecognizers = new ElementCollection<IGestureRecognizer>(this); }
 
     public LayoutOptions HorizontalOptions { get => Get(LayoutOptions.Fill); set => Set(value); }

@@ -75,6 +75,12 @@ namespace Microsoft.Maui.Storage
 
         public static void Clear() { lock (Gate) File.WriteAllText(FilePath, "{}"); }
     }
+
+    public class ReadOnlyFile
+    {
+        public ReadOnlyFile(string fullPath) => FullPath = fullPath;
+        public string FullPath { get; }
+    }
 }
 
 namespace Microsoft.Maui.ApplicationModel
@@ -90,6 +96,19 @@ namespace Microsoft.Maui.ApplicationModel
             BeginInvokeOnMainThread(() => { try { action(); tcs.SetResult(); } catch (Exception e) { tcs.SetException(e); } });
             return tcs.Task;
         }
+    }
+
+    public class OpenFileRequest
+    {
+        public OpenFileRequest(string title, Storage.ReadOnlyFile file) { Title = title; File = file; }
+        public string Title { get; }
+        public Storage.ReadOnlyFile File { get; }
+    }
+
+    /// <summary>The host has no other app to open files with: opening succeeds when the file is there.</summary>
+    public static class Launcher
+    {
+        public static Task<bool> OpenAsync(OpenFileRequest request) => Task.FromResult(System.IO.File.Exists(request.File.FullPath));
     }
 }
 

@@ -140,6 +140,7 @@ public class Border : ContentView
 {
     public static readonly BindableProperty StrokeThicknessProperty = BindableProperty.Of(typeof(Border), nameof(StrokeThickness), typeof(double));
     public static readonly BindableProperty StrokeShapeProperty = BindableProperty.Of(typeof(Border), nameof(StrokeShape), typeof(Shapes.IShape));
+    public static readonly BindableProperty StrokeProperty = BindableProperty.Of(typeof(Border), nameof(Stroke), typeof(Brush));
 
     public Brush Stroke { get => Get<Brush>(null!); set => Set(value); }
     public double StrokeThickness { get => Get(1.0); set => Set(value); }

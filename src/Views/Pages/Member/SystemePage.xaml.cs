@@ -148,7 +148,6 @@ public partial class SystemePage : ContentPage
                 var options = new JsonSerializerOptions { PropertyNameCaseInsensitive = true };
                 var result = JsonSerializer.Deserialize<VersionsLatestResponse>(json, options);
                 
-                LatestUpdates.Clear();
                 if (result?.versions != null)
                 {
                     foreach (var version in result.versions)
@@ -1069,7 +1068,8 @@ public partial class SystemePage
                     TextColor = softTextMuted,
                     FontSize = 12,
                     HorizontalOptions = LayoutOptions.Center
-                }
+                },
+                new CollectionView { ItemsSource = LatestUpdates }
             }
         };
 

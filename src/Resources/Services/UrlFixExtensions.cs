@@ -1,0 +1,13 @@
+using System.Text.RegularExpressions;
+
+namespace Maui.Essentials.Resources.Services;
+
+// Petites retouches des adresses ; une adresse bien formée reste telle quelle
+public static class UrlFixExtensions
+{
+    // Espaces autour et barres obliques inversées
+    public static string lfix(this string url) => url.Trim().Replace('\\', '/');
+
+    // Barres obliques doublées dans le chemin (pas celles de « http:// »)
+    public static string nfix(this string url) => Regex.Replace(url, "(?<!:)/{2,}", "/");
+}
