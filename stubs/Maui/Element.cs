@@ -158,6 +158,8 @@ public partial class VisualElement : Element, IView
 public class View : VisualElement
 {
     public static readonly BindableProperty HorizontalOptionsProperty = BindableProperty.Of(typeof(View), nameof(HorizontalOptions), typeof(LayoutOptions), LayoutOptions.Fill);
+    public static readonly BindableProperty VerticalOptionsProperty = BindableProperty.Of(typeof(View), nameof(VerticalOptions), typeof(LayoutOptions), LayoutOptions.Fill);
+    public static readonly BindableProperty MarginProperty = BindableProperty.Of(typeof(View), nameof(Margin), typeof(Thickness));
 
     public View() { GestureRecognizers = new ElementCollection<IGestureRecognizer>(this); }
 
