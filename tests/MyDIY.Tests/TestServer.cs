@@ -9,12 +9,16 @@ public sealed class TestServer : IDisposable
 {
     readonly Process _process;
 
-    public TestServer()
+    public TestServer() : this(null) { }
+
+    /// <summary>With <paramref name="data"/>, the server starts on that JSON data instead of its seed.</summary>
+    internal TestServer(string? data)
     {
         var url = FreeUrl();
-        var data = Path.Combine(Path.GetTempPath(), $"mydiy-server-{Guid.NewGuid():N}.json");
+        var file = Path.Combine(Path.GetTempPath(), $"mydiy-server-{Guid.NewGuid():N}.json");
+        if (data != null) File.WriteAllText(file, data);
         var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
-        foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "MyDIY.Server.dll"), "--urls", url, "--data", data }) start.ArgumentList.Add(a);
+        foreach (var a in new[] { Path.Combine(AppContext.BaseDirectory, "MyDIY.Server.dll"), "--urls", url, "--data", file }) start.ArgumentList.Add(a);
         _process = Process.Start(start)!;
         _process.BeginOutputReadLine();
         using var client = new HttpClient();

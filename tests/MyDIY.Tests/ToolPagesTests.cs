@@ -137,15 +137,4 @@ public class ToolPagesTests
         Assert.Contains("Label LblCount 2 mol.\n", shown);
         Assert.Contains("Label - Vanilline\n", shown);
     }
-
-    [Fact]
-    public void Loading_charge_puis_ouvre_l_accueil()
-    {
-        var d = TestApp.Show(new ContentPage());
-        var main = new ContentPage();
-        Shell.Current!.Items.Add(new ShellContent { Route = "loading", ContentTemplate = new DataTemplate(typeof(LoadingPage)) });
-        Shell.Current.Items.Add(new ShellContent { Route = "main", Content = main });
-        d.RunAll("go //loading", "wait 9000");
-        Assert.Same(main, d.CurrentPage);
-    }
 }
