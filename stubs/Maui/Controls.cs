@@ -23,10 +23,8 @@ public class Label : View
     public TextAlignment VerticalTextAlignment { get => Get(TextAlignment.Start); set => Set(value); }
     public LineBreakMode LineBreakMode { get => Get(LineBreakMode.WordWrap); set => Set(value); }
     public TextDecorations TextDecorations { get => Get(TextDecorations.None); set => Set(value); }
-    public TextTransform TextTransform { get => Get(TextTransform.Default); set => Set(value); }
     public int MaxLines { get => Get(-1); set => Set(value); }
     public double CharacterSpacing { get => Get(0.0); set => Set(value); }
-    public double LineHeight { get => Get(-1.0); set => Set(value); }
     public Thickness Padding { get => Get(Thickness.Zero); set => Set(value); }
 }
 
@@ -71,14 +69,12 @@ public class Button : View
 
     public event EventHandler? Clicked;
     public event EventHandler? Pressed;
-    public event EventHandler? Released;
 
     /// <summary>What a click does: Pressed, Released, Clicked, then the command.</summary>
     public void SendClicked()
     {
         if (!IsEnabled) return;
         Pressed?.Invoke(this, EventArgs.Empty);
-        Released?.Invoke(this, EventArgs.Empty);
         Clicked?.Invoke(this, EventArgs.Empty);
         if (Command?.CanExecute(CommandParameter) == true) Command.Execute(CommandParameter);
     }
@@ -129,15 +125,12 @@ public abstract class InputView : View
 
 public class Entry : InputView
 {
-    public bool IsPassword { get => Get(false); set => Set(value); }
     public ReturnType ReturnType { get => Get(ReturnType.Default); set => Set(value); }
-    public ClearButtonVisibility ClearButtonVisibility { get => Get(ClearButtonVisibility.Never); set => Set(value); }
     public event EventHandler? Completed;
     public void SendCompleted() => Completed?.Invoke(this, EventArgs.Empty);
 }
 
 public enum ReturnType { Default, Done, Go, Next, Search, Send }
-public enum ClearButtonVisibility { Never, WhileEditing }
 
 public enum EditorAutoSizeOption { Disabled, TextChanges }
 
@@ -149,8 +142,6 @@ public class Editor : InputView
 public class SearchBar : InputView
 {
     public Color CancelButtonColor { get => Get<Color>(null!); set => Set(value); }
-    public event EventHandler? SearchButtonPressed;
-    public void OnSearchButtonPressed() => SearchButtonPressed?.Invoke(this, EventArgs.Empty);
 }
 
 public class ValueChangedEventArgs : EventArgs
@@ -252,8 +243,6 @@ public class DatePicker : View
         get => Get<DateTime?>(DateTime.Today);
         set { var old = Date; if (Set(value)) DateSelected?.Invoke(this, new DateChangedEventArgs(old, value)); }
     }
-    public DateTime? MinimumDate { get => Get<DateTime?>(new DateTime(1900, 1, 1)); set => Set(value); }
-    public DateTime? MaximumDate { get => Get<DateTime?>(new DateTime(2100, 12, 31)); set => Set(value); }
     public string Format { get => Get("d"); set => Set(value); }
     public Color TextColor { get => Get<Color>(null!); set => Set(value); }
     public double FontSize { get => Get(14.0); set => Set(value); }
@@ -380,7 +369,6 @@ public class CollectionView : ItemsView
     public object EmptyView { get => Get<object>(null!); set { Release(EmptyView as Element); Set(value); Adopt(value as Element); } }
     public IItemsLayout ItemsLayout { get => Get<IItemsLayout>(null!); set => Set(value); }
     public SelectionMode SelectionMode { get => Get(SelectionMode.None); set => Set(value); }
-    public ItemSizingStrategy ItemSizingStrategy { get => Get(ItemSizingStrategy.MeasureAllItems); set => Set(value); }
     public object? Header { get => Get<object?>(null); set => Set(value); }
     public object? Footer { get => Get<object?>(null); set => Set(value); }
     public object? SelectedItem
@@ -433,7 +421,6 @@ public class CollectionView : ItemsView
 }
 
 public interface IItemsLayout { }
-public enum ItemSizingStrategy { MeasureAllItems, MeasureFirstItem }
 
 public class Command : ICommand
 {
@@ -446,9 +433,4 @@ public class Command : ICommand
     public bool CanExecute(object? parameter) => _canExecute?.Invoke(parameter) ?? true;
     public void Execute(object? parameter) => _execute(parameter);
     public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-}
-
-public class Command<T> : Command
-{
-    public Command(Action<T> execute) : base(o => execute((T)o!)) { }
 }

@@ -61,19 +61,6 @@ namespace Microsoft.Maui.Storage
             }
         }
 
-        public static bool ContainsKey(string key) { lock (Gate) return Load().ContainsKey(key); }
-
-        public static void Remove(string key)
-        {
-            lock (Gate)
-            {
-                var all = Load();
-                all.Remove(key);
-                File.WriteAllText(FilePath, all.ToJsonString());
-            }
-        }
-
-        public static void Clear() { lock (Gate) File.WriteAllText(FilePath, "{}"); }
     }
 
     public class ReadOnlyFile
@@ -87,7 +74,6 @@ namespace Microsoft.Maui.ApplicationModel
 {
     public static class MainThread
     {
-        public static bool IsMainThread => Controls.Dispatcher.Main.IsOnLoop;
         public static void BeginInvokeOnMainThread(Action action) => Controls.Dispatcher.Main.Dispatch(action);
 
         public static Task InvokeOnMainThreadAsync(Action action)
@@ -118,7 +104,6 @@ namespace Microsoft.Maui.Controls
 {
     public interface IDispatcher
     {
-        bool IsDispatchRequired { get; }
         bool Dispatch(Action action);
         bool DispatchDelayed(TimeSpan delay, Action action);
         IDispatcherTimer CreateTimer();
@@ -160,7 +145,6 @@ namespace Microsoft.Maui.Controls
         int _busy;
 
         public bool IsOnLoop => Environment.CurrentManagedThreadId == _loopThread;
-        public bool IsDispatchRequired => !IsOnLoop;
 
         public bool Dispatch(Action action) { _queue.Add(action); return true; }
 

@@ -10,7 +10,6 @@ public abstract class Layout : View, IEnumerable<IView>
 
     public IList<IView> Children { get; }
     public Thickness Padding { get => Get(Thickness.Zero); set => Set(value); }
-    public bool IsClippedToBounds { get => Get(false); set => Set(value); }
 
     public int Count => Children.Count;
     public IView this[int index] { get => Children[index]; set => Children[index] = value; }
@@ -31,11 +30,6 @@ public abstract class Layout : View, IEnumerable<IView>
 public class StackBase : Layout
 {
     public double Spacing { get => Get(0.0); set => Set(value); }
-}
-
-public class StackLayout : StackBase
-{
-    public StackOrientation Orientation { get => Get(StackOrientation.Vertical); set => Set(value); }
 }
 
 public class VerticalStackLayout : StackBase { }
@@ -71,7 +65,6 @@ public class Grid : Layout
 {
     public static readonly BindableProperty RowProperty = BindableProperty.Attached(typeof(Grid), "Row", typeof(int));
     public static readonly BindableProperty ColumnProperty = BindableProperty.Attached(typeof(Grid), "Column", typeof(int));
-    public static readonly BindableProperty RowSpanProperty = BindableProperty.Attached(typeof(Grid), "RowSpan", typeof(int), 1);
     public static readonly BindableProperty ColumnSpanProperty = BindableProperty.Attached(typeof(Grid), "ColumnSpan", typeof(int), 1);
 
     public RowDefinitionCollection RowDefinitions { get => Get(new RowDefinitionCollection()); set => Set(value); }
@@ -93,7 +86,6 @@ public class Grid : Layout
 
     public static void SetRow(BindableObject view, int value) => view.SetValue(RowProperty, value);
     public static void SetColumn(BindableObject view, int value) => view.SetValue(ColumnProperty, value);
-    public static void SetRowSpan(BindableObject view, int value) => view.SetValue(RowSpanProperty, value);
     public static void SetColumnSpan(BindableObject view, int value) => view.SetValue(ColumnSpanProperty, value);
     public static int GetRow(BindableObject view) => (int)view.GetValue(RowProperty)!;
     public static int GetColumn(BindableObject view) => (int)view.GetValue(ColumnProperty)!;
@@ -105,7 +97,6 @@ public class FlexLayout : Layout
     public FlexDirection Direction { get => Get(FlexDirection.Row); set => Set(value); }
     public FlexJustify JustifyContent { get => Get(FlexJustify.Start); set => Set(value); }
     public FlexAlignItems AlignItems { get => Get(FlexAlignItems.Stretch); set => Set(value); }
-    public FlexAlignContent AlignContent { get => Get(FlexAlignContent.Stretch); set => Set(value); }
 }
 
 /// <summary>A view holding one child view.</summary>
@@ -127,10 +118,8 @@ public class ScrollView : ContentView
 {
     public ScrollOrientation Orientation { get => Get(ScrollOrientation.Vertical); set => Set(value); }
     public ScrollBarVisibility HorizontalScrollBarVisibility { get => Get(ScrollBarVisibility.Default); set => Set(value); }
-    public ScrollBarVisibility VerticalScrollBarVisibility { get => Get(ScrollBarVisibility.Default); set => Set(value); }
-    public double ScrollY { get => Get(0.0); private set => Set(value); }
 
-    public Task ScrollToAsync(double x, double y, bool animated) { ScrollY = y; return Task.CompletedTask; }
+    public Task ScrollToAsync(double x, double y, bool animated) => Task.CompletedTask;
     public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => Task.CompletedTask;
 }
 

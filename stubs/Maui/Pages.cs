@@ -9,7 +9,6 @@ public class Page : VisualElement
     public string Title { get => Get<string>(null!); set => Set(value); }
     public Thickness Padding { get => Get(Thickness.Zero); set => Set(value); }
     public bool IsBusy { get => Get(false); set => Set(value); }
-    public ImageSource? BackgroundImageSource { get => Get<ImageSource?>(null); set => Set(value); }
 
     public INavigation Navigation => Shell.Current != null ? Shell.Current.NavigationProxy : NavigationProxy.None;
 
@@ -19,11 +18,9 @@ public class Page : VisualElement
     protected virtual void OnNavigatedTo(NavigatedToEventArgs args) { }
     protected virtual void OnNavigatedFrom(NavigatedFromEventArgs args) { }
 
-    public event EventHandler? Appearing;
-    public event EventHandler? Disappearing;
 
-    internal void SendAppearing() { OnAppearing(); Appearing?.Invoke(this, EventArgs.Empty); }
-    internal void SendDisappearing() { OnDisappearing(); Disappearing?.Invoke(this, EventArgs.Empty); }
+    internal void SendAppearing() => OnAppearing();
+    internal void SendDisappearing() => OnDisappearing();
     internal void SendNavigatedTo() => OnNavigatedTo(new NavigatedToEventArgs());
     internal void SendNavigatedFrom() => OnNavigatedFrom(new NavigatedFromEventArgs());
     public bool SendBackButtonPressed() => OnBackButtonPressed();
@@ -68,7 +65,6 @@ public interface INavigation
 {
     Task PushAsync(Page page);
     Task<Page?> PopAsync();
-    IReadOnlyList<Page> NavigationStack { get; }
 }
 
 internal class NavigationProxy : INavigation
@@ -76,7 +72,6 @@ internal class NavigationProxy : INavigation
     public static readonly NavigationProxy None = new(null);
     readonly Shell? _shell;
     public NavigationProxy(Shell? shell) => _shell = shell;
-    public IReadOnlyList<Page> NavigationStack => _shell?.Stack ?? (IReadOnlyList<Page>)Array.Empty<Page>();
     public Task PushAsync(Page page) => _shell?.PushAsync(page) ?? Task.CompletedTask;
     public async Task<Page?> PopAsync() => _shell == null ? null : await _shell.PopAsync();
 }
@@ -116,19 +111,12 @@ public class ShellContent : BaseShellItem
     public Page? Content { get; set; }
 }
 
-public class ShellNavigatedEventArgs : EventArgs
-{
-    public ShellNavigatedEventArgs(string current) { Current = current; }
-    public string Current { get; }
-}
-
 /// <summary>Shell: top-level ShellContents reached by "//route", a stack of pushed pages reached by relative routes.</summary>
 public class Shell : Page
 {
     public static readonly BindableProperty NavBarIsVisibleProperty = BindableProperty.Attached(typeof(Shell), "NavBarIsVisible", typeof(bool), true);
     public static readonly BindableProperty NavBarHasShadowProperty = BindableProperty.Attached(typeof(Shell), "NavBarHasShadow", typeof(bool), true);
     public static readonly BindableProperty FlyoutBehaviorProperty = BindableProperty.Attached(typeof(Shell), "FlyoutBehavior", typeof(FlyoutBehavior), FlyoutBehavior.Flyout);
-    public static readonly BindableProperty TabBarIsVisibleProperty = BindableProperty.Attached(typeof(Shell), "TabBarIsVisible", typeof(bool), true);
 
     readonly List<Page> _stack = new();
     ShellContent? _currentItem;
@@ -144,16 +132,12 @@ public class Shell : Page
 
     public IList<ShellContent> Items { get; }
     public Page? CurrentPage => _stack.Count > 0 ? _stack[^1] : _currentItem?.Content;
-    public ShellContent? CurrentItem => _currentItem;
     internal IReadOnlyList<Page> Stack => (_currentItem?.Content is Page root ? new[] { root } : Array.Empty<Page>()).Concat(_stack).ToList();
-    public string CurrentRoute => "//" + string.Join("/", new[] { _currentItem?.Route }.Concat(_stack.Select(p => RouteOf(p))).Where(r => r != null));
 
-    public event EventHandler<ShellNavigatedEventArgs>? Navigated;
 
     public static void SetNavBarIsVisible(BindableObject obj, bool value) => obj.SetValue(NavBarIsVisibleProperty, value);
     public static bool GetNavBarIsVisible(BindableObject obj) => (bool)obj.GetValue(NavBarIsVisibleProperty)!;
     public static void SetNavBarHasShadow(BindableObject obj, bool value) => obj.SetValue(NavBarHasShadowProperty, value);
-    public static void SetTabBarIsVisible(BindableObject obj, bool value) => obj.SetValue(TabBarIsVisibleProperty, value);
     public static void SetFlyoutBehavior(BindableObject obj, FlyoutBehavior value) => obj.SetValue(FlyoutBehaviorProperty, value);
 
     public override IEnumerable<Element> LogicalChildren => Items.Cast<Element>().Concat(_stack);
@@ -184,7 +168,6 @@ public class Shell : Page
             PopAll();
             ShowItem(item, parts.Length == 1 ? query : new Dictionary<string, string>());
             foreach (var p in pages) Push(p, p == pages[^1] ? query : new Dictionary<string, string>());
-            Raise();
             return Task.CompletedTask;
         }
 
@@ -198,11 +181,8 @@ public class Shell : Page
         }
         for (int i = 0; i < pops; i++) Pop(newPages.Count == 0 && i == pops - 1 ? query : null);
         for (int i = 0; i < newPages.Count; i++) Push(newPages[i], i == newPages.Count - 1 ? query : new Dictionary<string, string>());
-        Raise();
         return Task.CompletedTask;
     }
-
-    void Raise() => Navigated?.Invoke(this, new ShellNavigatedEventArgs(CurrentRoute));
 
     static (string, Dictionary<string, string>) Split(string state)
     {
@@ -276,13 +256,12 @@ public class Shell : Page
         }
     }
 
-    internal Task PushAsync(Page page) { Push(page, new Dictionary<string, string>()); Raise(); return Task.CompletedTask; }
+    internal Task PushAsync(Page page) { Push(page, new Dictionary<string, string>()); return Task.CompletedTask; }
 
     internal Task<Page?> PopAsync()
     {
         var page = _stack.Count > 0 ? _stack[^1] : null;
         Pop(null);
-        Raise();
         return Task.FromResult(page);
     }
 
@@ -343,8 +322,6 @@ public class Application : Element
         set => _resources = value;
     }
 
-    public AppTheme UserAppTheme { get; set; }
-    public AppTheme RequestedTheme => AppTheme.Light;
 
     protected virtual Window CreateWindow(IActivationState? activationState) => new(MainPage!);
 
@@ -367,4 +344,3 @@ public class Application : Element
         => Services != null ? ActivatorUtilities.CreateInstance(Services, type) : Activator.CreateInstance(type)!;
 }
 
-public enum AppTheme { Unspecified, Light, Dark }

@@ -8,8 +8,6 @@ namespace Microsoft.Maui
         public Thickness(double uniform) : this(uniform, uniform, uniform, uniform) { }
         public Thickness(double horizontal, double vertical) : this(horizontal, vertical, horizontal, vertical) { }
         public static Thickness Zero => new(0);
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
         public static implicit operator Thickness(double uniform) => new(uniform);
     }
 
@@ -26,9 +24,6 @@ namespace Microsoft.Maui
         public GridLength(double value) : this(value, GridUnitType.Absolute) { }
         public static GridLength Auto => new(1, GridUnitType.Auto);
         public static GridLength Star => new(1, GridUnitType.Star);
-        public bool IsAuto => GridUnitType == GridUnitType.Auto;
-        public bool IsStar => GridUnitType == GridUnitType.Star;
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
         public static implicit operator GridLength(double value) => new(value);
 
         public static GridLength Parse(string s)
@@ -43,7 +38,6 @@ namespace Microsoft.Maui
     public enum TextAlignment { Start, Center, End, Justify }
     public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
-    public enum TextTransform { None, Default, Lowercase, Uppercase }
     public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
 }
 
@@ -65,7 +59,6 @@ namespace Microsoft.Maui.Controls
 
     [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
     public enum ScrollBarVisibility { Default, Always, Never }
-    public enum StackOrientation { Vertical, Horizontal }
     public enum SelectionMode { None, Single, Multiple }
     public enum ItemsLayoutOrientation { Vertical, Horizontal }
 
@@ -90,5 +83,4 @@ namespace Microsoft.Maui.Layouts
     public enum FlexDirection { Row, RowReverse, Column, ColumnReverse }
     public enum FlexJustify { Start = 1, Center, End, SpaceBetween, SpaceAround, SpaceEvenly }
     public enum FlexAlignItems { Stretch, Center, Start, End }
-    public enum FlexAlignContent { Stretch, Center, Start, End, SpaceBetween, SpaceAround, SpaceEvenly }
 }

@@ -127,8 +127,6 @@ namespace Microsoft.Maui.Controls
     public abstract class Brush : Element
     {
         public static Brush Transparent => new SolidColorBrush(Colors.Transparent);
-        public static Brush White => new SolidColorBrush(Colors.White);
-        public static Brush Black => new SolidColorBrush(Colors.Black);
         public static implicit operator Brush(Color color) => new SolidColorBrush(color);
     }
 
