@@ -55,7 +55,6 @@ public abstract class BindableObject : INotifyPropertyChanged
     bool _contextSet;
 
     public event PropertyChangedEventHandler? PropertyChanged;
-    public event EventHandler? BindingContextChanged;
 
     public object? BindingContext
     {
@@ -68,8 +67,6 @@ public abstract class BindableObject : INotifyPropertyChanged
     internal void ContextChanged()
     {
         foreach (var b in _bindings.Values.ToList()) b.Apply(this);
-        OnBindingContextChanged();
-        BindingContextChanged?.Invoke(this, EventArgs.Empty);
         OnPropertyChanged(nameof(BindingContext));
         foreach (var child in InheritingChildren()) child.ContextChanged();
     }
@@ -77,12 +74,8 @@ public abstract class BindableObject : INotifyPropertyChanged
     internal virtual IEnumerable<BindableObject> InheritingChildren() => Enumerable.Empty<BindableObject>();
     internal bool HasOwnContext => _contextSet;
 
-    protected virtual void OnBindingContextChanged() { }
-
     protected virtual void OnPropertyChanged([CallerMemberName] string? propertyName = null)
         => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
-    protected virtual void OnPropertyChanging([CallerMemberName] string? propertyName = null) { }
 
     /// <summary>Value of a stand-in property, kept under its name.</summary>
     protected T Get<T>(T fallback = default!, [CallerMemberName] string name = "")
@@ -97,8 +90,6 @@ public abstract class BindableObject : INotifyPropertyChanged
         PushBack(name, value);
         return true;
     }
-
-    internal bool IsSet(string key) => _values.ContainsKey(key);
 
     public object? GetValue(BindableProperty property)
         => _values.TryGetValue(property.Key, out var v) ? v : property.DefaultValue;
@@ -120,8 +111,6 @@ public abstract class BindableObject : INotifyPropertyChanged
         PushBack(property.Key, value);
     }
 
-    public void ClearValue(BindableProperty property) => _values.Remove(property.Key);
-
     public void SetBinding(BindableProperty targetProperty, BindingBase binding) => SetBinding(targetProperty.Key, binding);
 
     internal void SetBinding(string targetProperty, BindingBase binding)
@@ -130,8 +119,6 @@ public abstract class BindableObject : INotifyPropertyChanged
         _bindings[targetProperty] = binding;
         binding.Apply(this);
     }
-
-    public void RemoveBinding(BindableProperty property) => _bindings.Remove(property.Key);
 
     void PushBack(string name, object? value)
     {
@@ -188,8 +175,6 @@ public abstract class BindingBase
 {
     public BindingMode Mode { get; set; }
     public string? StringFormat { get; set; }
-    public object? FallbackValue { get; set; }
-    public object? TargetNullValue { get; set; }
     internal string TargetProperty = "";
     internal bool Applying;
 
@@ -204,8 +189,7 @@ public abstract class BindingBase
         _subs.Clear();
         object? value;
         try { value = Evaluate(target, () => Apply(target)); }
-        catch { value = FallbackValue; }
-        value ??= TargetNullValue;
+        catch { value = null; }
         if (StringFormat != null && value != null && this is not MultiBinding) value = string.Format(CultureInfo.CurrentCulture, StringFormat, value);
         Applying = true;
         try { target.SetNamed(TargetProperty, value); }

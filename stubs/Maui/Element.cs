@@ -21,12 +21,10 @@ public class Element : BindableObject, IElement
             _parent = value;
             OnParentSet();
             if (!HasOwnContext) ContextChanged();
-            ResourcesChanged();
         }
     }
 
     protected virtual void OnParentSet() { }
-    internal virtual void ResourcesChanged() { foreach (var c in LogicalChildren) c.ResourcesChanged(); }
 
     internal override object? InheritedContext() => _parent?.BindingContext;
     internal override IEnumerable<BindableObject> InheritingChildren() => LogicalChildren.Where(c => !c.HasOwnContext);
@@ -49,15 +47,6 @@ public class Element : BindableObject, IElement
 
     internal void Adopt(Element? child) { if (child != null) child.Parent = this; }
     internal void Release(Element? child) { if (child != null && child.Parent == this) child.Parent = null; }
-
-    internal IEnumerable<Element> Descendants()
-    {
-        foreach (var c in LogicalChildren)
-        {
-            yield return c;
-            foreach (var d in c.Descendants()) yield return d;
-        }
-    }
 }
 
 /// <summary>A list whose items become children of an owner element.</summary>
@@ -96,8 +85,8 @@ public partial class VisualElement : Element, IView
     public double HeightRequest { get => Get(-1.0); set => Set(value); }
     public double MinimumHeightRequest { get => Get(-1.0); set => Set(value); }
     public double MaximumHeightRequest { get => Get(double.PositiveInfinity); set => Set(value); }
-    public double Width { get => Get(-1.0); private set => Set(value); }
-    public double Height { get => Get(-1.0); private set => Set(value); }
+    public double Width => Get(-1.0);
+    public double Height => Get(-1.0);
     public double Scale { get => Get(1.0); set => Set(value); }
     public double TranslationX { get => Get(0.0); set => Set(value); }
     public double TranslationY { get => Get(0.0); set => Set(value); }
@@ -105,8 +94,8 @@ public partial class VisualElement : Element, IView
 
     public ResourceDictionary Resources
     {
-        get => _resources ??= new ResourceDictionary { Owner = this };
-        set { _resources = value; if (value != null) value.Owner = this; ResourcesChanged(); }
+        get => _resources ??= new ResourceDictionary();
+        set => _resources = value;
     }
 
     internal bool HasResources => _resources != null;
@@ -117,42 +106,7 @@ public partial class VisualElement : Element, IView
         set { _style = value; value?.ApplyTo(this); OnPropertyChanged(); }
     }
 
-    internal override void ResourcesChanged()
-    {
-        if (_style == null)
-        {
-            var implicitStyle = FindImplicitStyle();
-            implicitStyle?.ApplyTo(this);
-        }
-        base.ResourcesChanged();
-    }
-
-    Style? FindImplicitStyle()
-    {
-        for (Element? e = this; e != null; e = e.Parent)
-            if (e is VisualElement ve && ve.HasResources && ve.Resources.TryGetImplicit(GetType(), out var s)) return s;
-        return Application.Current?.Resources.TryGetImplicit(GetType(), out var st) == true ? st : null;
-    }
-
-    /// <summary>Looks a resource up through the parents, then the application.</summary>
-    internal bool TryFindResource(string key, out object? value)
-    {
-        for (Element? e = this; e != null; e = e.Parent)
-            if (e is VisualElement ve && ve.HasResources && ve.Resources.TryGetValue(key, out value)) return true;
-        if (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value)) return true;
-        value = null;
-        return false;
-    }
-
     public event EventHandler? SizeChanged;
-
-    /// <summary>The host lays the element out at a size: sets Width/Height and raises SizeChanged.</summary>
-    public void Layout(Rect bounds)
-    {
-        if (Width == bounds.Width && Height == bounds.Height) return;
-        Width = bounds.Width; Height = bounds.Height;
-        SizeChanged?.Invoke(this, EventArgs.Empty);
-    }
 }
 
 public class View : VisualElement

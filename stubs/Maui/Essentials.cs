@@ -1,6 +1,5 @@
 // Stand-in for .NET MAUI Essentials: Preferences (a JSON file), FileSystem, MainThread and the dispatcher (the host's UI loop).
 using System.Collections.Concurrent;
-using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 

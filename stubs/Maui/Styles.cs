@@ -1,6 +1,5 @@
 // Stand-in for .NET MAUI: resources, styles, visual states, brushes, shadows and shapes.
 using System.Collections;
-using System.Reflection;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace Microsoft.Maui.Controls
@@ -8,8 +7,6 @@ namespace Microsoft.Maui.Controls
     public class ResourceDictionary : IEnumerable<KeyValuePair<string, object>>
     {
         readonly Dictionary<string, object> _items = new();
-        readonly List<Style> _implicit = new();
-        internal VisualElement? Owner;
 
         public ICollection<ResourceDictionary> MergedDictionaries { get; } = new List<ResourceDictionary>();
         /// <summary>A XAML file of the app to merge, loaded by the XAML loader.</summary>
@@ -23,8 +20,6 @@ namespace Microsoft.Maui.Controls
 
         public void Add(string key, object value) => _items[key] = value;
 
-        public void Add(Style implicitStyle) => _implicit.Add(implicitStyle);
-
         public bool ContainsKey(string key) => TryGetValue(key, out _);
 
         public bool TryGetValue(string key, out object? value)
@@ -33,13 +28,6 @@ namespace Microsoft.Maui.Controls
             foreach (var m in MergedDictionaries.Reverse())
                 if (m.TryGetValue(key, out value)) return true;
             return false;
-        }
-
-        internal bool TryGetImplicit(Type type, out Style? style)
-        {
-            style = _implicit.LastOrDefault(s => s.TargetType == type)
-                ?? MergedDictionaries.Select(m => m.TryGetImplicit(type, out var st) ? st : null).LastOrDefault(s => s != null);
-            return style != null;
         }
 
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _items.GetEnumerator();
@@ -56,9 +44,8 @@ namespace Microsoft.Maui.Controls
 
         internal void Apply(BindableObject target)
         {
-            var name = Property?.PropertyName ?? PropertyName!;
-            if (Property is { } bp && !target.GetType().GetProperties().Any(p => p.Name == bp.PropertyName)) { target.SetValue(bp, Value); return; }
-            target.SetNamed(name, Value);
+            if (Property != null) target.SetValue(Property, Value);
+            else target.SetNamed(PropertyName!, Value);
         }
     }
 

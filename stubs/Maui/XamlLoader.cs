@@ -35,6 +35,7 @@ public static class XamlLoader
         if (!map.TryGetValue(type.FullName!, out var resource))
             throw new InvalidOperationException($"No XAML resource with x:Class=\"{type.FullName}\"");
         var builder = new Builder(root, asm, resource);
+        if (root is Element e) e.NameScope = builder._names;
         builder.Fill(root, Read(asm, resource).Root!);
         builder.Finish();
     }
@@ -54,20 +55,11 @@ public static class XamlLoader
         readonly string _resource;
         readonly List<(object target, EventInfo ev, string handler)> _events = new();
         readonly List<object> _ancestors = new();
-        readonly Dictionary<string, object> _names = new();
+        internal readonly Dictionary<string, object> _names = new();
 
         public Builder(object root, Assembly asm, string resource)
         {
             _root = root; _asm = asm; _resource = resource;
-            if (root is Element e) e.NameScope = _names;
-        }
-
-        Builder Child(Element? scopeOwner)
-        {
-            var b = new Builder(_root, _asm, _resource);
-            b._ancestors.AddRange(_ancestors);
-            if (scopeOwner != null) scopeOwner.NameScope = b._names;
-            return b;
         }
 
         /// <summary>Wires the events last, so that setting Text raises nothing while the page is built.</summary>
@@ -98,7 +90,6 @@ public static class XamlLoader
                 else if (node is XElement child) AddChild(target, child);
             }
             _ancestors.RemoveAt(_ancestors.Count - 1);
-            if (target is Style style && _ancestors.LastOrDefault() is ResourceDictionary) { }
         }
 
         void AddChild(object target, XElement child)
@@ -123,8 +114,8 @@ public static class XamlLoader
             var ancestors = _ancestors.ToList();
             template.XamlContent = () =>
             {
-                var b = Child(null);
-                b._ancestors.Clear(); b._ancestors.AddRange(ancestors);
+                var b = new Builder(_root, _asm, _resource);
+                b._ancestors.AddRange(ancestors);
                 var obj = b.Create(content);
                 if (obj is Element e) e.NameScope = b._names;
                 b.Finish();
@@ -284,7 +275,6 @@ public static class XamlLoader
                 case ResourceDictionary rd:
                     var key = el.Attribute(XName.Get("Key", XNs))?.Value;
                     if (key != null) rd.Add(key, child);
-                    else if (child is Style st) rd.Add(st);
                     else if (child is ResourceDictionary merged) rd.MergedDictionaries.Add(merged);
                     break;
                 case Layout layout: layout.Add((IView)child); break;
