@@ -152,23 +152,22 @@ public sealed class Driver : IHostUi
     T Find<T>(string target) where T : Element
     {
         var page = CurrentPage ?? throw new InvalidOperationException("no page");
-        var all = Visible(page).ToList();
-        foreach (var e in all.OfType<T>())
-            if (NameOf(e, page) == target) return e;
-        return all.OfType<T>().FirstOrDefault(e => TextOf(e)?.Contains(target, StringComparison.Ordinal) == true)
+        var all = Visible(page).OfType<T>().ToList();
+        var fields = NamesOf(page);
+        return all.FirstOrDefault(e => Named(e, target, page) || fields.TryGetValue(e, out var n) && n == target)
+            ?? all.FirstOrDefault(e => TextOf(e)?.Contains(target, StringComparison.Ordinal) == true)
             ?? throw new InvalidOperationException($"no element {target}");
     }
 
-    static string? NameOf(Element e, Page page)
+    /// <summary>Whether the nearest name scope holding <paramref name="name"/> gives it to <paramref name="e"/>.</summary>
+    static bool Named(Element e, string name, Page page)
     {
         for (Element? scope = e; scope != null; scope = scope.Parent)
         {
-            if (scope.NameScope != null)
-                foreach (var kv in scope.NameScope)
-                    if (ReferenceEquals(kv.Value, e)) return kv.Key;
+            if (scope.NameScope?.TryGetValue(name, out var v) == true) return ReferenceEquals(v, e);
             if (scope == page) break;
         }
-        return NamesOf(page).TryGetValue(e, out var n) ? n : null;
+        return false;
     }
 
     // ── tap and set ──────────────────────────────────────────────────────
