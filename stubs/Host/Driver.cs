@@ -148,11 +148,19 @@ public sealed class Driver : IHostUi
             foreach (var d in Visible(c)) yield return d;
     }
 
-    /// <summary>By x:Name or page field (any depth, item views too), else the first visible element whose text contains it.</summary>
+    /// <summary>By x:Name or page field (any depth, item views too), else the first visible element whose text contains it.
+    /// "item>target" looks only in the CollectionView item that shows "item"; there "#n" is the n-th element.</summary>
     T Find<T>(string target) where T : Element
     {
         var page = CurrentPage ?? throw new InvalidOperationException("no page");
-        var all = Visible(page).OfType<T>().ToList();
+        Element root = page;
+        if (target.IndexOf('>') is > 0 and var cut)
+        {
+            for (root = Find<Element>(target[..cut]); root.Parent is not CollectionView; root = root.Parent ?? throw new InvalidOperationException($"{target[..cut]} is in no list")) { }
+            target = target[(cut + 1)..];
+        }
+        var all = Visible(root).OfType<T>().ToList();
+        if (target.StartsWith('#')) return all[int.Parse(target[1..], CultureInfo.InvariantCulture) - 1];
         var fields = NamesOf(page);
         return all.FirstOrDefault(e => Named(e, target, page) || fields.TryGetValue(e, out var n) && n == target)
             ?? all.FirstOrDefault(e => TextOf(e)?.Contains(target, StringComparison.Ordinal) == true)

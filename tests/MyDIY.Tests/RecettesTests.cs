@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Graphics;
 
 namespace MyDIY.Tests;
 
@@ -11,19 +12,26 @@ public class RecettesTests
     }
 
     [Fact]
-    public void Une_recette_creee_est_listee_comptee_puis_rouverte_avec_ses_lignes()
+    public void Une_formule_adapte_pourcentages_ml_et_grammes_puis_se_rouvre_avec_ses_lignes_et_ses_puces()
     {
         using (var db = DatabaseService.Ouvrir())
             db.InsertAll(new[] { new Ingredient { Nom = "Fraise R1", Type = "Arôme", IsDiy = true }, new Ingredient { Nom = "Menthe R1", Type = "Arôme" } });
         var avant = Nombre(new DatabaseService().GetRecettesAsync());
         var d = TestApp.Show(new RecettesPage(new DatabaseService()));
-        d.RunAll("tap Nouvelle recette", "type EntryNomRecette Givrée R1", "tap BtnCatMixo", "tap BtnStatutBrouillon",
-            "type TotalVolumeEntry 50", "tap Fraise R1", "tap Menthe R1");
-        Saisir(d, "Fraise R1", "10");
-        Saisir(d, "Menthe R1", "5");
+        d.RunAll("tap Nouvelle recette", "type EntryNomRecette Givrée R1", "tap BtnCatMixo",
+            "type TotalVolumeEntry 25", "tap Fraise R1", "tap Menthe R1", "type Fraise>#2 8", "type Menthe>#1 12");
+        Assert.Equal("Fraise R1 32 8 7.36 Menthe R1 12 3 2.76 TOTAL 44 % 44 11 10.12", Formule(d));
+        d.Run("type Fraise>#3 4.6");
+        Assert.Equal("Fraise R1 20 5 4.6 Menthe R1 12 3 2.76 TOTAL 32 % 32 8 7.36", Formule(d));
+        d.Run("tap Menthe>⇡");
+        Assert.Equal("Menthe R1 80 20 18.4 Fraise R1 20 5 4.6 TOTAL 100 % 100 25 23", Formule(d));
+        d.Run("type TotalVolumeEntry 50");
+        Assert.Equal("Menthe R1 80 40 36.8 Fraise R1 20 10 9.2 TOTAL 100 % 100 50 46", Formule(d));
+        d.Run("tap Fraise>×");
+        Assert.Equal("Menthe R1 80 40 36.8 TOTAL 80 % 80 40 36.8", Formule(d));
         var lignes = Lignes(d.Run("show"));
-        Assert.DoesNotContain("Entry - 0\n", lignes);
 
+        // Le statut n'est pas touché : la recette reste un brouillon
         var liste = d.RunAll("tap SAUVEGARDER", "show");
         Assert.Contains("ALERT Sauvegardé | 'Givrée R1' enregistré ! | OK -> OK", d.Alerts);
         Assert.Contains("Label - 🍹\n    Label - Givrée R1\n    Label - 50 ml\n    Label - Brouillon\n", liste);
@@ -33,6 +41,9 @@ public class RecettesTests
         var rouverte = d.RunAll("tap Givrée R1", "show");
         Assert.Contains("Entry EntryNomRecette Givrée R1\n", rouverte);
         Assert.Equal(lignes, Lignes(rouverte));
+        var puces = Tous(d.CurrentPage!).OfType<Button>().ToList();
+        Assert.Equal((Colors.White, Color.FromArgb("#EC4899")), (puces.First(b => b.Text == "🧪 DIY").BackgroundColor, puces.First(b => b.Text == "🍹 Mixo").BackgroundColor));
+        Assert.Equal((Color.FromArgb("#F59E0B"), Colors.White), (puces.First(b => b.Text == "🟠 Brouillon").BackgroundColor, puces.First(b => b.Text == "✅ Validé").BackgroundColor));
         Assert.DoesNotContain("EXCEPTION", string.Join("", d.Alerts) + liste + rouverte);
     }
 
@@ -61,11 +72,12 @@ public class RecettesTests
 
     static IEnumerable<Element> Tous(Element e) => e.LogicalChildren.SelectMany(c => Tous(c).Prepend(c));
 
-    // Tape le pourcentage d'une ligne de formule
-    static void Saisir(Driver d, string nom, string pct)
+    // Ce que montre la formule : nom, %, ml et g de chaque ligne, puis les totaux
+    static string Formule(Driver d)
     {
-        Tous(d.CurrentPage!).OfType<Entry>().First(e => (e.BindingContext as RecipeLine)?.Nom == nom).Text = pct;
-        d.Run("wait 0");
+        var vu = d.Run("show");
+        return string.Join(" ", vu[vu.IndexOf("  -")..vu.IndexOf("Label LblTotalHint")].Split('\n').Select(l => l.Trim().Split(' ', 3))
+            .Where(p => p.Length == 3 && p[0] is "Label" or "Entry").Select(p => p[2]));
     }
 
     static string Lignes(string shown) => shown[shown.IndexOf("  -")..shown.IndexOf("Label LblTotalPercent")];

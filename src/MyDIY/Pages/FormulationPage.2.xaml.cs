@@ -30,7 +30,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         ((CollectionView)sender!).SelectedItem = null;
     }
 
-    // ── Ligne de formule : nom, %, ml, g ─────────────────────
+    // ── Ligne de formule : nom, %, ml, g, ⇡, × ───────────────
     private View LigneRecette()
     {
         var ligne = new Grid
@@ -40,7 +40,9 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
                 new ColumnDefinition(GridLength.Star),
                 new ColumnDefinition(new GridLength(76)),
                 new ColumnDefinition(new GridLength(76)),
-                new ColumnDefinition(new GridLength(80))
+                new ColumnDefinition(new GridLength(80)),
+                new ColumnDefinition(new GridLength(34)),
+                new ColumnDefinition(new GridLength(34))
             },
             Padding = new Thickness(16, 6),
             ColumnSpacing = 6
@@ -51,6 +53,22 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         ligne.Add(ChampLigne("PCT", nameof(RecipeLine.PourcentageIngredient), "{0:0.#}"), 1);
         ligne.Add(ChampLigne("ML", nameof(RecipeLine.VolumeDispenseMl), "{0:0.#}"), 2);
         ligne.Add(ChampLigne("G", nameof(RecipeLine.GramsRequis), "{0:0.##}"), 3);
+
+        // ⇡ : la ligne complète la formule à 100 %, × : la ligne est retirée
+        var completer = new Button { Text = "⇡", FontSize = 11, FontAttributes = FontAttributes.Bold, TextColor = ColorLab("LabGreen"), BackgroundColor = Colors.Transparent, Padding = 0 };
+        completer.Clicked += (s, e) =>
+        {
+            var line = (RecipeLine)ligne.BindingContext;
+            Saisir("PCT", 100 - RecipeLines.Where(l => l != line).Sum(l => l.PourcentageIngredient), line);
+        };
+        var retirer = new Button { Text = "×", FontSize = 11, FontAttributes = FontAttributes.Bold, TextColor = Color.FromArgb("#F43F5E"), BackgroundColor = Colors.Transparent, Padding = 0 };
+        retirer.Clicked += (s, e) =>
+        {
+            RecipeLines.Remove((RecipeLine)ligne.BindingContext);
+            MettreAJourTotaux();
+        };
+        ligne.Add(completer, 4);
+        ligne.Add(retirer, 5);
         return ligne;
     }
     private Entry ChampLigne(string field, string chemin, string format)
@@ -61,12 +79,16 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         {
             // Seule la saisie compte : ni la création de la ligne, ni les recalculs
             if (_updatingFrom == 1 || e.OldTextValue == null || !double.TryParse(e.NewTextValue, out var v)) return;
-            editField = field;
-            Dispatch(field, v, (RecipeLine)champ.BindingContext);
-            _updatingFrom = 1;
-            try { MettreAJourTotaux(); }
-            finally { _updatingFrom = 0; }
+            Saisir(field, v, (RecipeLine)champ.BindingContext);
         };
         return champ;
+    }
+    private void Saisir(string field, double v, RecipeLine line)
+    {
+        editField = field;
+        Dispatch(field, v, line);
+        _updatingFrom = 1;
+        try { MettreAJourTotaux(); }
+        finally { _updatingFrom = 0; }
     }
 }

@@ -22,7 +22,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         set { _categorieActive = value; OnPropertyChanged(); }
     }
 
-    private int _statut = 1;  // 0=brouillon, 1=validé
+    private int _statut = 0;  // 0=brouillon, 1=validé
     public int Statut
     {
         get => _statut;
@@ -585,8 +585,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         // Remplir les champs
         EntryNomRecette.Text = recette.Nom;
         TotalVolumeEntry.Text = recette.VolumeTotal.ToString();
-        CategorieActive = recette.Categorie;
-        Statut = recette.Statut;
+        if (recette.Categorie == "Mixologie") OnCatMixoClicked(this, EventArgs.Empty); else OnCatDiyClicked(this, EventArgs.Empty);
+        if (recette.Statut == 1) OnStatutValideClicked(this, EventArgs.Empty); else OnStatutBrouillonClicked(this, EventArgs.Empty);
 
         // Rafraîchir le stock selon la catégorie
         _tousIngredients = DataService.Instance.ObtenirIngredients();
@@ -618,59 +618,51 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         foreach (var line in RecipeLines)
         {
             if (line.GramsRequis <= 0)
-                line.GramsRequis = line.VolumeDispenseMl * 0.92 / 10.0;
+                line.GramsRequis = line.VolumeDispenseMl * 0.92;
             total += line.GramsCalcules;
         }
         return total;
     }
 
-    private void RecalculerPourcentages(double totalGrammes)
+    private void RecalculerPourcentages(double volume)
     {
-        if (totalGrammes <= 0)
-        {
-            foreach (var line in RecipeLines)
-                line.PourcentageIngredient = 0;
-            return;
-        }
+        if (volume <= 0) return;
         foreach (var line in RecipeLines)
         {
             if (line.GramsRequis <= 0)
-                line.GramsRequis = line.VolumeDispenseMl * 0.92 / 10.0;
-            line.PourcentageIngredient = (line.GramsCalcules / totalGrammes) * 100.0;
+                line.GramsRequis = line.VolumeDispenseMl * 0.92;
+            line.PourcentageIngredient = line.VolumeDispenseMl / volume * 100.0;
         }
     }
 
     private void MettreAJourTotaux()
     {
         var totalGrammes = CalculerTotalGrammes();
-        RecalculerPourcentages(totalGrammes);
 
         // Volume cible
         var volumeCible = TotalVolume;
-        var ml100 = volumeCible;
+        RecalculerPourcentages(volumeCible);
 
         if (totalGrammes > 0)
         {
-            // Calcul dans le ratio des %
-            double mlCible = RecipeLines.Where(l => l.GramsRequis > 0).Sum(l => l.PourcentageIngredient / 100.0 * ml100);
-            double gCibleReelle = RecipeLines.Where(l => l.GramsRequis > 0).Sum(l => l.PourcentageIngredient / 100.0 * ml100 / 10.0 * 0.92);
+            // Sommes des lignes
+            double pctTotal = RecipeLines.Sum(l => l.PourcentageIngredient);
+            double mlCible = RecipeLines.Sum(l => l.VolumeDispenseMl);
 
-            // Mise à jour silencieuse des entry fields (pas le champ édité)
-            if (editField != "G" && gCibleReelle > 0)
-                LblTotalGrams.Text = gCibleReelle.ToString("0.##");
-            if (editField != "ML" && mlCible > 0)
-                LblTotalMl.Text = mlCible.ToString("0.#");
-            if (editField != "PCT" && gCibleReelle > 0)
-                LblTotalPercent.Text = $"{gCibleReelle:0.#} %";
+            LblTotalGrams.Text = totalGrammes.ToString("0.##");
+            LblTotalMl.Text = mlCible.ToString("0.#");
+            LblTotalPercent.Text = $"{pctTotal:0.#} %";
+            LblTotalPct2.Text = pctTotal.ToString("0.#");
 
             // Note cible vs réel
             LblTotalHint.Text = volumeCible == 0
                 ? "💡 Modifiez %, ml ou g — les autres s'adaptent."
-                : $"💡 Raisin: 15 % → {15 / 10.0 * volumeCible:0.##} g cible vs {gCibleReelle:0.##} g réel ({volumeCible:0.#} ml).";
+                : $"💡 Raisin: 15 % → {15 / 100.0 * volumeCible * 0.92:0.##} g cible vs {totalGrammes:0.##} g réel ({volumeCible:0.#} ml).";
         }
         else
         {
             LblTotalPercent.Text = "0.0 %";
+            LblTotalPct2.Text = "0.0";
             LblTotalGrams.Text = "0.0";
             LblTotalMl.Text = "0.0";
         }
@@ -697,8 +689,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
             if (volume <= 0) return;
             foreach (var line in RecipeLines)
             {
-                line.GramsRequis = line.PourcentageIngredient / 10.0 * volume;
-                line.VolumeDispenseMl = line.GramsRequis / 0.92;
+                line.VolumeDispenseMl = line.PourcentageIngredient * volume / 100.0;
+                line.GramsRequis = line.VolumeDispenseMl * 0.92;
             }
         }
         finally { _updatingFrom = 0; }
@@ -716,18 +708,18 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
             {
                 line.PourcentageIngredient = value;
                 var volume = TotalVolume;
-                line.GramsRequis = value / 10.0 * volume;
-                line.VolumeDispenseMl = line.GramsRequis / 0.92;
+                line.VolumeDispenseMl = value * volume / 100.0;
+                line.GramsRequis = line.VolumeDispenseMl * 0.92;
             }
             else if (field == "ML")
             {
                 line.VolumeDispenseMl = value;
-                line.GramsRequis = value * 10.0 / 0.92;
+                line.GramsRequis = value * 0.92;
             }
             else  // "G"
             {
                 line.GramsRequis = value;
-                line.VolumeDispenseMl = value * 10.0 / 0.92;
+                line.VolumeDispenseMl = value / 0.92;
             }
         }
         finally { _updatingFrom = 0; }
@@ -737,8 +729,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     public void OnTotalChanged(object? sender, TextChangedEventArgs e)
     {
         editField = "";
-        MettreAJourTotaux();
         RecalculerDepuisPourcentages();
+        MettreAJourTotaux();
     }
 
     // ── ←  ────────────────────────────────────────────────────
