@@ -65,6 +65,7 @@ public interface INavigation
 {
     Task PushAsync(Page page);
     Task<Page?> PopAsync();
+    IReadOnlyList<Page> NavigationStack { get; }
 }
 
 internal class NavigationProxy : INavigation
@@ -74,6 +75,7 @@ internal class NavigationProxy : INavigation
     public NavigationProxy(Shell? shell) => _shell = shell;
     public Task PushAsync(Page page) => _shell?.PushAsync(page) ?? Task.CompletedTask;
     public async Task<Page?> PopAsync() => _shell == null ? null : await _shell.PopAsync();
+    public IReadOnlyList<Page> NavigationStack => _shell?.Stack ?? Array.Empty<Page>();
 }
 
 /// <summary>Maps a query key to a property of the page it is given to.</summary>

@@ -8,13 +8,14 @@ public class CatalogueTests
         ["tap Ajouter", $"type currentFabricantEntry {nom}", "tap LblConfirm"];
 
     [Fact]
-    public void Un_fabricant_et_une_recette_Mixo_ajoutes_sont_listes()
+    public void Un_fabricant_ajoute_puis_renomme_et_une_recette_Mixo_ajoutee_sont_listes()
     {
-        var (marque, produit) = (Unique("Marque"), Unique("Mojito"));
+        var (marque, renommee, produit) = (Unique("Marque"), Unique("Renommee"), Unique("Mojito"));
         var d = TestApp.Show(new FabricantsPage());
-        var shown = d.RunAll([.. AjouterFabricant(marque), "tap Ajouter", "tap 🍹  MIXO", "type EntryPseudo Bob",
-            $"type Open {produit}", "tap LblConfirm", "tap LblMixoTab", "show"]);
-        Assert.Contains($"Label - {marque}\n", shown);
+        var shown = d.RunAll([.. AjouterFabricant(marque), $"tap {marque}", $"type currentFabricantEntry {renommee}", "tap LblConfirm",
+            "tap Ajouter", "tap 🍹  MIXO", "type EntryPseudo Bob", $"type Open {produit}", "tap LblConfirm", "tap LblMixoTab", "show"]);
+        Assert.Contains($"Label - {renommee}\n", shown);
+        Assert.DoesNotContain($"Label - {marque}\n", shown);
         Assert.Contains($"Label - {produit}\n", shown);
         Assert.Contains("par Bob", shown);
         Assert.Empty(d.Alerts);

@@ -30,11 +30,12 @@ public class SystemePageTests
     }
 
     [Fact]
-    public void Le_pseudo_du_membre_est_enregistre_puis_relu()
+    public void Le_pseudo_du_membre_est_enregistre_relu_et_signe_les_partages()
     {
         var pseudo = "Vapoteur" + Guid.NewGuid().ToString("N")[..6];
         var d = TestApp.Show(new SystemePage());
         d.RunAll($"type EntryUsername {pseudo}", "tap ENREGISTRER");
         Assert.Contains($"Entry EntryUsername {pseudo}\n", TestApp.Show(new SystemePage()).Run("show"));
+        Assert.Contains($"Entry EntryAuthor {pseudo}\n", TestApp.Show(new SharePage()).Run("show"));
     }
 }

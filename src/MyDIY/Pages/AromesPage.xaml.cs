@@ -459,5 +459,6 @@ public partial class AromesPage : ContentPage
 
         AddModal.IsVisible = false;
         LoadData();
+        RefreshAromeTags();
     }
 }

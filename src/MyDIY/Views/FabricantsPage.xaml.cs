@@ -393,6 +393,7 @@ public partial class FabricantsPage : ContentPage
 
         BrandsList = new CollectionView
         {
+            SelectionMode = SelectionMode.Single,
             EmptyView = new Label
             {
                 Text                    = "Aucun fabricant.\nAppuyez sur ＋ pour en créer un.",
@@ -403,6 +404,8 @@ public partial class FabricantsPage : ContentPage
                 Margin                  = new Thickness(0, 30),
             },
         };
+
+        BrandsList.SelectionChanged += OnBrandSelected;
 
         var brandsGrid = new Grid
         {
@@ -920,8 +923,9 @@ public partial class FabricantsPage : ContentPage
 
     // ---------- Navigation ----------
 
+    // Sans page dessous (ouverte par "//CataloguePage"), le retour mène à l'accueil
     private async void OnBackClicked(object? sender, EventArgs e)
-        => await Shell.Current.GoToAsync("..");
+        => await Shell.Current.GoToAsync(Navigation.NavigationStack.Count > 1 ? ".." : "//main");
 
     // ---------- Modale Fabricant ----------
 
@@ -939,6 +943,14 @@ public partial class FabricantsPage : ContentPage
         BuildModalTypePanel();
         RebuildModalFields();
         ModalOverlay.IsVisible = true;
+    }
+
+    // Un fabricant touché s'ouvre à l'édition ; la sélection est vidée pour pouvoir le retoucher
+    private void OnBrandSelected(object? sender, SelectionChangedEventArgs e)
+    {
+        if (e.CurrentSelection.FirstOrDefault() is not FabricantDIY brand) return;
+        BrandsList.SelectedItem = null;
+        ShowEditBrandModal(brand);
     }
 
     private void ShowEditBrandModal(FabricantDIY brand)

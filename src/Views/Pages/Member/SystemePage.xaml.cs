@@ -335,6 +335,7 @@ public partial class SystemePage : ContentPage
         {
             user.Username = EntryUsername.Text;
             MyDIYUserService.Save(users);
+            Preferences.Set("MyDIY_Username", user.Username);
         }
         
         DisplayAlertAsync("Info", "Informations sauvegardées.", "OK");
