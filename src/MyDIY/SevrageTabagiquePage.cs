@@ -70,8 +70,10 @@ public partial class SevrageTabagiquePage : ContentPage
         TabProgression.IsVisible= idx == 2;
         TabJournal.IsVisible    = idx == 3;
         TabAide.IsVisible       = idx == 4;
+        if (idx == 1) BuildCorpsTab();
         if (idx == 2) RefreshProgression();
         if (idx == 3) RefreshJournal();
+        if (idx == 4) BuildAideTab();
     }
 
     // ── PROFIL ────────────────────────────────────────────────

@@ -22,6 +22,7 @@ public class CalculateursVapeTests
         var shown = d.RunAll("type EntryMah 2500", "type EntryWatts 37", "type EntryDuree 3", "type EntryTireesJour 150", "show");
         Assert.Contains("Label LblTirees 300\n", shown);
         Assert.Contains("Label LblJours 2\n", shown);
+        Assert.Contains("Label LblTirees 360\n", d.RunAll("type EntryDuree 2,5", "show"));
 
         Assert.Contains("Label LblTirees —\n", d.RunAll("type EntryWatts ", "show"));
     }

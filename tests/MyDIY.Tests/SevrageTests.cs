@@ -13,4 +13,13 @@ public class SevrageTests
         var shown = TestApp.Show(new SevrageTabagiquePage()).RunAll("tap Journal", "show");
         Assert.Contains($"Label - 😤  {DateTime.Today:dd MMMM yyyy}\nLabel - {note}\nLabel - 7/10\n", shown);
     }
+
+    [Fact]
+    public void Mon_corps_suit_le_profil_saisi()
+    {
+        var shown = TestApp.Show(new SevrageTabagiquePage()).RunAll("type EntryCigJour 25", "type EntryPrixPaquet 12",
+            $"set DateDebutVape {DateTime.Today.AddDays(-40):yyyy-MM-dd}", "tap Mon Corps", "show");
+        Assert.Contains("Label - 🚬 Tabac : 15.00 €/jour pour 25 cigarettes.\n", shown);
+        Assert.Equal(7, shown.Split("✅ Atteint").Length - 1);
+    }
 }

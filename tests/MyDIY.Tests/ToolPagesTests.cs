@@ -1,5 +1,7 @@
 using System.Globalization;
+using System.Text;
 using Microsoft.Maui.Controls;
+using Microsoft.Maui.Storage;
 
 namespace MyDIY.Tests;
 
@@ -65,6 +67,17 @@ public class ToolPagesTests
         Assert.Contains("Label PreviewSteep 7j\n", shown);
         Assert.Contains("Label PreviewDate 04/03/2025\n", shown);
         Assert.Contains("Label LblDimensions APERÇU (80mm x 30mm)\n", shown);
+    }
+
+    [Fact]
+    public void Labels_imprime_un_pdf_a_la_taille_de_l_etiquette()
+    {
+        var d = TestApp.Show(new LabelsPage());
+        d.RunAll("type EntryName Fraise (test)", "type EntryWidth abc", "type EntryHeight 40", "tap IMPRIMER");
+        Assert.Equal("ALERT Impression | Génération du PDF au format 60mm x 40mm... | OK -> OK", Assert.Single(d.Alerts));
+        var pdf = File.ReadAllText(Path.Combine(FileSystem.CacheDirectory, "etiquette.pdf"), Encoding.Latin1);
+        Assert.Contains("/MediaBox [0 0 170.08 113.39]", pdf);
+        Assert.Contains("(Fraise \\(test\\)) Tj", pdf);
     }
 
     [Fact]

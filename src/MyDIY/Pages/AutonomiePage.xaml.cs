@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace MyDIY;
 
 public partial class AutonomiePage : ContentPage
@@ -11,8 +13,9 @@ public partial class AutonomiePage : ContentPage
     private async void OnBackClicked(object s, TappedEventArgs e) => await Shell.Current.GoToAsync("..");
     private void OnInputChanged(object s, TextChangedEventArgs e) => Recalculer();
 
-    // Valeur saisie, strictement positive
-    private static bool Lire(Entry e, out double v) => double.TryParse(e.Text, out v) && v > 0;
+    // Valeur saisie (virgule ou point), strictement positive
+    private static bool Lire(Entry e, out double v)
+        => double.TryParse((e.Text ?? "").Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out v) && v > 0;
 
     private void Recalculer()
     {

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace MyDIY;
 
 public partial class ComparateurPage : ContentPage
@@ -11,10 +13,14 @@ public partial class ComparateurPage : ContentPage
     private async void OnBackClicked(object s, TappedEventArgs e) => await Shell.Current.GoToAsync("..");
     private void OnInputChanged(object s, TextChangedEventArgs e) => Recalculer();
 
+    // Valeur saisie, avec virgule ou point
+    private static bool Lire(Entry e, out double v)
+        => double.TryParse((e.Text ?? "").Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out v);
+
     private void Recalculer()
     {
-        if (!double.TryParse(EntryCigJour.Text, out double cigJour) || !double.TryParse(EntryPrixPaquet.Text, out double prix)
-            || !double.TryParse(EntryVapeMois.Text, out double vapeMois))
+        if (!Lire(EntryCigJour, out double cigJour) || !Lire(EntryPrixPaquet, out double prix)
+            || !Lire(EntryVapeMois, out double vapeMois))
         {
             LblCoutCigarette.Text = LblCoutVape.Text = LblEconomie.Text = LblCigEvitees.Text = "—";
             return;
