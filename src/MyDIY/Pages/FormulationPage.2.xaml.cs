@@ -30,20 +30,17 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         ((CollectionView)sender!).SelectedItem = null;
     }
 
+    // Colonnes de la formule, communes à l'en-tête et aux lignes : nom, %, ml, g, ⇡, ×
+    private static ColumnDefinitionCollection ColonnesFormule() => new(
+        new ColumnDefinition(GridLength.Star), new ColumnDefinition(new GridLength(76)), new ColumnDefinition(new GridLength(76)),
+        new ColumnDefinition(new GridLength(80)), new ColumnDefinition(new GridLength(34)), new ColumnDefinition(new GridLength(34)));
+
     // ── Ligne de formule : nom, %, ml, g, ⇡, × ───────────────
     private View LigneRecette()
     {
         var ligne = new Grid
         {
-            ColumnDefinitions =
-            {
-                new ColumnDefinition(GridLength.Star),
-                new ColumnDefinition(new GridLength(76)),
-                new ColumnDefinition(new GridLength(76)),
-                new ColumnDefinition(new GridLength(80)),
-                new ColumnDefinition(new GridLength(34)),
-                new ColumnDefinition(new GridLength(34))
-            },
+            ColumnDefinitions = ColonnesFormule(),
             Padding = new Thickness(16, 6),
             ColumnSpacing = 6
         };

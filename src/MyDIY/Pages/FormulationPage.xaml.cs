@@ -291,15 +291,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         // Formule
         var enTeteFormule = new Grid
         {
-            ColumnDefinitions =
-            {
-                new ColumnDefinition(GridLength.Star),
-                new ColumnDefinition(new GridLength(76)),
-                new ColumnDefinition(new GridLength(76)),
-                new ColumnDefinition(new GridLength(80)),
-                new ColumnDefinition(new GridLength(34)),
-                new ColumnDefinition(new GridLength(34))
-            },
+            ColumnDefinitions = ColonnesFormule(),
             Padding = new Thickness(16, 11),
             BackgroundColor = Color.FromArgb("#FDF2F8"),
             ColumnSpacing = 6
