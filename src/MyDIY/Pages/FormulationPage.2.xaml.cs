@@ -10,7 +10,6 @@ namespace MyDIY;
 public partial class FormulationPage : ContentPage, INotifyPropertyChanged
 {
     // ── Saisie en cours ──────────────────────────────────────
-    private string editField = "";   // "PCT" | "ML" | "G"
     private Entry? editFieldGrams, editFieldMl, editFieldPercent;
     private int LastLoadedRecipeId { get; set; }
 
@@ -82,7 +81,6 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     }
     private void Saisir(string field, double v, RecipeLine line)
     {
-        editField = field;
         Dispatch(field, v, line);
         _updatingFrom = 1;
         try { MettreAJourTotaux(); }

@@ -720,7 +720,6 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     // ── Totaux ───────────────────────────────────────────────
     public void OnTotalChanged(object? sender, TextChangedEventArgs e)
     {
-        editField = "";
         RecalculerDepuisPourcentages();
         MettreAJourTotaux();
     }
