@@ -34,10 +34,6 @@ public sealed class BindableProperty
         BindingMode defaultBindingMode = BindingMode.OneWay, object? validateValue = null, BindingPropertyChangedDelegate? propertyChanged = null)
         => new(propertyName, returnType, declaringType, defaultValue ?? DefaultOf(returnType), defaultBindingMode, propertyChanged, false);
 
-    public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object? defaultValue = null,
-        BindingMode defaultBindingMode = BindingMode.OneWay, object? validateValue = null, BindingPropertyChangedDelegate? propertyChanged = null)
-        => new(propertyName, returnType, declaringType, defaultValue ?? DefaultOf(returnType), defaultBindingMode, propertyChanged, true);
-
     internal static BindableProperty Of(Type declaring, string name, Type type, object? def = null)
         => new(name, type, declaring, def ?? DefaultOf(type), BindingMode.OneWay, null, false);
 

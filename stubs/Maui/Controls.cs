@@ -114,8 +114,6 @@ public abstract class InputView : View
     public FontAttributes FontAttributes { get => Get(FontAttributes.None); set => Set(value); }
     public string FontFamily { get => Get<string>(null!); set => Set(value); }
     public Keyboard Keyboard { get => Get(Keyboard.Default); set => Set(value); }
-    public int MaxLength { get => Get(int.MaxValue); set => Set(value); }
-    public bool IsReadOnly { get => Get(false); set => Set(value); }
     public double CharacterSpacing { get => Get(0.0); set => Set(value); }
     public TextAlignment HorizontalTextAlignment { get => Get(TextAlignment.Start); set => Set(value); }
     public TextAlignment VerticalTextAlignment { get => Get(TextAlignment.Center); set => Set(value); }
@@ -123,14 +121,7 @@ public abstract class InputView : View
     public event EventHandler<TextChangedEventArgs>? TextChanged;
 }
 
-public class Entry : InputView
-{
-    public ReturnType ReturnType { get => Get(ReturnType.Default); set => Set(value); }
-    public event EventHandler? Completed;
-    public void SendCompleted() => Completed?.Invoke(this, EventArgs.Empty);
-}
-
-public enum ReturnType { Default, Done, Go, Next, Search, Send }
+public class Entry : InputView { }
 
 public enum EditorAutoSizeOption { Disabled, TextChanges }
 
@@ -186,7 +177,6 @@ public class ToggledEventArgs : EventArgs
 public class Switch : View
 {
     public bool IsToggled { get => Get(false); set { if (Set(value)) Toggled?.Invoke(this, new ToggledEventArgs(value)); } }
-    public Color OnColor { get => Get<Color>(null!); set => Set(value); }
     public Color ThumbColor { get => Get<Color>(null!); set => Set(value); }
     public event EventHandler<ToggledEventArgs>? Toggled;
 }
@@ -259,7 +249,6 @@ public class ProgressBar : View
 {
     public double Progress { get => Get(0.0); set => Set(value); }
     public Color ProgressColor { get => Get<Color>(null!); set => Set(value); }
-    public Task<bool> ProgressTo(double value, uint length, Easing easing) { Progress = value; return Task.FromResult(true); }
 }
 
 public class BoxView : View
@@ -271,10 +260,7 @@ public class BoxView : View
 public class Image : View
 {
     public ImageSource Source { get => Get<ImageSource>(null!); set => Set(value); }
-    public Aspect Aspect { get => Get(Aspect.AspectFit); set => Set(value); }
 }
-
-public enum Aspect { AspectFit, AspectFill, Fill, Center }
 
 public class ImageSource
 {
@@ -307,19 +293,12 @@ public class ElementTemplate
         ?? (Type != null ? Application.CreateWithServices(Type) : throw new InvalidOperationException("Empty template"));
 }
 
-public abstract class DataTemplateSelector : DataTemplate
-{
-    public DataTemplate SelectTemplate(object item, BindableObject container) => OnSelectTemplate(item, container);
-    protected abstract DataTemplate OnSelectTemplate(object item, BindableObject container);
-}
-
 public abstract class ItemsLayout : BindableObject, IItemsLayout { }
 
 public class LinearItemsLayout : ItemsLayout
 {
     public LinearItemsLayout(ItemsLayoutOrientation orientation) { Orientation = orientation; }
     public ItemsLayoutOrientation Orientation { get; }
-    public double ItemSpacing { get => Get(0.0); set => Set(value); }
     public static LinearItemsLayout Vertical => new(ItemsLayoutOrientation.Vertical);
     public static LinearItemsLayout Horizontal => new(ItemsLayoutOrientation.Horizontal);
 }
@@ -410,14 +389,11 @@ public class CollectionView : ItemsView
 
     void AddView(object? item)
     {
-        var template = ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, this) : ItemTemplate;
-        var view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+        var view = ItemTemplate?.CreateContent() as View ?? new Label { Text = item?.ToString() };
         view.BindingContext = item;
         _itemViews.Add(view);
         Adopt(view);
     }
-
-    public void ScrollTo(object item, object? group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true) { }
 }
 
 public interface IItemsLayout { }
@@ -432,5 +408,4 @@ public class Command : ICommand
     public event EventHandler? CanExecuteChanged;
     public bool CanExecute(object? parameter) => _canExecute?.Invoke(parameter) ?? true;
     public void Execute(object? parameter) => _execute(parameter);
-    public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
 }

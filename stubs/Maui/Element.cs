@@ -43,8 +43,6 @@ public class Element : BindableObject, IElement
         return null;
     }
 
-    public IDispatcher Dispatcher => Controls.Dispatcher.Main;
-
     internal void Adopt(Element? child) { if (child != null) child.Parent = this; }
     internal void Release(Element? child) { if (child != null && child.Parent == this) child.Parent = null; }
 }
@@ -65,8 +63,6 @@ public partial class VisualElement : Element, IView
 {
     public static readonly BindableProperty IsVisibleProperty = BindableProperty.Of(typeof(VisualElement), nameof(IsVisible), typeof(bool), true);
     public static readonly BindableProperty BackgroundColorProperty = BindableProperty.Of(typeof(VisualElement), nameof(BackgroundColor), typeof(Color));
-    public static readonly BindableProperty OpacityProperty = BindableProperty.Of(typeof(VisualElement), nameof(Opacity), typeof(double), 1.0);
-    public static readonly BindableProperty IsEnabledProperty = BindableProperty.Of(typeof(VisualElement), nameof(IsEnabled), typeof(bool), true);
     public static readonly BindableProperty ShadowProperty = BindableProperty.Of(typeof(VisualElement), nameof(Shadow), typeof(Shadow));
     public static readonly BindableProperty BackgroundProperty = BindableProperty.Of(typeof(VisualElement), nameof(Background), typeof(Brush));
     public static readonly BindableProperty WidthRequestProperty = BindableProperty.Of(typeof(VisualElement), nameof(WidthRequest), typeof(double), -1.0);
@@ -159,7 +155,4 @@ public class PointerGestureRecognizer : GestureRecognizer
 {
     public event EventHandler<PointerEventArgs>? PointerEntered;
     public event EventHandler<PointerEventArgs>? PointerExited;
-
-    public void SendPointerEntered(View sender) => PointerEntered?.Invoke(sender, new PointerEventArgs());
-    public void SendPointerExited(View sender) => PointerExited?.Invoke(sender, new PointerEventArgs());
 }

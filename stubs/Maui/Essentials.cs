@@ -74,13 +74,6 @@ namespace Microsoft.Maui.ApplicationModel
     public static class MainThread
     {
         public static void BeginInvokeOnMainThread(Action action) => Controls.Dispatcher.Main.Dispatch(action);
-
-        public static Task InvokeOnMainThreadAsync(Action action)
-        {
-            var tcs = new TaskCompletionSource();
-            BeginInvokeOnMainThread(() => { try { action(); tcs.SetResult(); } catch (Exception e) { tcs.SetException(e); } });
-            return tcs.Task;
-        }
     }
 
     public class OpenFileRequest
@@ -97,77 +90,25 @@ namespace Microsoft.Maui.ApplicationModel
     }
 }
 
-namespace Microsoft.Maui.Dispatching { }
-
 namespace Microsoft.Maui.Controls
 {
-    public interface IDispatcher
-    {
-        bool Dispatch(Action action);
-        bool DispatchDelayed(TimeSpan delay, Action action);
-        IDispatcherTimer CreateTimer();
-    }
-
-    public interface IDispatcherTimer
-    {
-        TimeSpan Interval { get; set; }
-        bool IsRepeating { get; set; }
-        bool IsRunning { get; }
-        event EventHandler Tick;
-        void Start();
-        void Stop();
-    }
-
-    public static class DispatcherExtensions
-    {
-        public static void StartTimer(this IDispatcher dispatcher, TimeSpan interval, Func<bool> callback)
-        {
-            var timer = dispatcher.CreateTimer();
-            timer.Interval = interval;
-            timer.Tick += (_, _) => { if (!callback()) timer.Stop(); };
-            timer.Start();
-        }
-
-        public static Task DispatchAsync(this IDispatcher dispatcher, Action action) => ApplicationModel.MainThread.InvokeOnMainThreadAsync(action);
-    }
-
     /// <summary>
     /// The UI loop: one thread runs what is posted to it, in order. The host (or a test's driver) pumps it;
     /// async continuations of the app come back to it through its SynchronizationContext.
     /// </summary>
-    public sealed class Dispatcher : SynchronizationContext, IDispatcher
+    public sealed class Dispatcher : SynchronizationContext
     {
         public static Dispatcher Main { get; } = new();
 
         readonly BlockingCollection<Action> _queue = new();
-        int _loopThread = -1;
         int _busy;
 
-        public bool IsOnLoop => Environment.CurrentManagedThreadId == _loopThread;
-
-        public bool Dispatch(Action action) { _queue.Add(action); return true; }
-
-        public bool DispatchDelayed(TimeSpan delay, Action action)
-        {
-            Task.Delay(delay).ContinueWith(_ => Dispatch(action));
-            return true;
-        }
-
-        public IDispatcherTimer CreateTimer() => new Timer(this);
+        public void Dispatch(Action action) => _queue.Add(action);
 
         public override void Post(SendOrPostCallback d, object? state) => Dispatch(() => d(state));
-        public override void Send(SendOrPostCallback d, object? state)
-        {
-            if (IsOnLoop) d(state);
-            else ApplicationModel.MainThread.InvokeOnMainThreadAsync(() => d(state)).Wait();
-        }
 
         /// <summary>Makes the calling thread the UI thread.</summary>
-        public void Attach()
-        {
-            _loopThread = Environment.CurrentManagedThreadId;
-            SetSynchronizationContext(this);
-        }
+        public void Attach() => SetSynchronizationContext(this);
 
         /// <summary>Async void handlers running on the loop (their awaits count as pending work).</summary>
         public override void OperationStarted() => Interlocked.Increment(ref _busy);
@@ -199,37 +140,6 @@ namespace Microsoft.Maui.Controls
 
         /// <summary>What the host does with an exception a posted action lets out (an async void handler's).</summary>
         public Action<Exception>? UnhandledException { get; set; }
-
-        sealed class Timer : IDispatcherTimer
-        {
-            readonly Dispatcher _dispatcher;
-            CancellationTokenSource? _cts;
-            public Timer(Dispatcher dispatcher) => _dispatcher = dispatcher;
-            public TimeSpan Interval { get; set; }
-            public bool IsRepeating { get; set; } = true;
-            public bool IsRunning => _cts != null;
-            public event EventHandler? Tick;
-
-            public void Start()
-            {
-                if (_cts != null) return;
-                var cts = _cts = new CancellationTokenSource();
-                _ = Loop(cts.Token);
-            }
-
-            async Task Loop(CancellationToken token)
-            {
-                do
-                {
-                    try { await Task.Delay(Interval, token).ConfigureAwait(false); } catch (TaskCanceledException) { return; }
-                    if (token.IsCancellationRequested) return;
-                    _dispatcher.Dispatch(() => { if (!token.IsCancellationRequested) Tick?.Invoke(this, EventArgs.Empty); });
-                } while (IsRepeating && !token.IsCancellationRequested);
-                _cts = null;
-            }
-
-            public void Stop() { _cts?.Cancel(); _cts = null; }
-        }
     }
 
     /// <summary>Where alerts, action sheets and prompts go: the host prints and answers them.</summary>
@@ -253,20 +163,10 @@ namespace Microsoft.Maui.Controls
         }
     }
 
+    /// <summary>The curves the app names; animations draw no frames, so none is evaluated.</summary>
     public class Easing
     {
-        readonly Func<double, double> _f;
-        public Easing(Func<double, double> f) => _f = f;
-        public double Ease(double v) => _f(v);
-        public static readonly Easing Linear = new(x => x);
-        public static readonly Easing CubicIn = new(x => x * x * x);
-        public static readonly Easing CubicOut = new(x => Math.Pow(x - 1, 3) + 1);
-        public static readonly Easing CubicInOut = new(x => x < 0.5 ? 4 * x * x * x : Math.Pow(2 * x - 2, 3) / 2 + 1);
-        public static readonly Easing SinIn = new(x => 1 - Math.Cos(x * Math.PI / 2));
-        public static readonly Easing SinOut = new(x => Math.Sin(x * Math.PI / 2));
-        public static readonly Easing SinInOut = new(x => -(Math.Cos(Math.PI * x) - 1) / 2);
-        public static readonly Easing SpringOut = new(x => (x - 1) * (x - 1) * ((1.7 + 1) * (x - 1) + 1.7) + 1);
-        public static readonly Easing BounceOut = new(x => x);
+        public static readonly Easing Linear = new(), CubicIn = new(), CubicOut = new(), CubicInOut = new();
     }
 
     /// <summary>Animations set their end value and complete (no frames are drawn).</summary>
@@ -276,8 +176,6 @@ namespace Microsoft.Maui.Controls
         public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing? easing = null) { view.Scale = scale; return Done(); }
         public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing? easing = null)
         { view.TranslationX = x; view.TranslationY = y; return Done(); }
-        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing? easing = null) => Done();
-        public static void CancelAnimations(this VisualElement view) { }
         static Task<bool> Done() => Task.FromResult(false);
     }
 }

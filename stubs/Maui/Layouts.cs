@@ -87,8 +87,6 @@ public class Grid : Layout
     public static void SetRow(BindableObject view, int value) => view.SetValue(RowProperty, value);
     public static void SetColumn(BindableObject view, int value) => view.SetValue(ColumnProperty, value);
     public static void SetColumnSpan(BindableObject view, int value) => view.SetValue(ColumnSpanProperty, value);
-    public static int GetRow(BindableObject view) => (int)view.GetValue(RowProperty)!;
-    public static int GetColumn(BindableObject view) => (int)view.GetValue(ColumnProperty)!;
 }
 
 public class FlexLayout : Layout
@@ -118,12 +116,7 @@ public class ScrollView : ContentView
 {
     public ScrollOrientation Orientation { get => Get(ScrollOrientation.Vertical); set => Set(value); }
     public ScrollBarVisibility HorizontalScrollBarVisibility { get => Get(ScrollBarVisibility.Default); set => Set(value); }
-
-    public Task ScrollToAsync(double x, double y, bool animated) => Task.CompletedTask;
-    public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => Task.CompletedTask;
 }
-
-public enum ScrollToPosition { MakeVisible, Start, Center, End }
 
 public class Border : ContentView
 {

@@ -14,16 +14,11 @@ public class Page : VisualElement
 
     protected virtual void OnAppearing() { }
     protected virtual void OnDisappearing() { }
-    protected virtual bool OnBackButtonPressed() => false;
     protected virtual void OnNavigatedTo(NavigatedToEventArgs args) { }
-    protected virtual void OnNavigatedFrom(NavigatedFromEventArgs args) { }
-
 
     internal void SendAppearing() => OnAppearing();
     internal void SendDisappearing() => OnDisappearing();
     internal void SendNavigatedTo() => OnNavigatedTo(new NavigatedToEventArgs());
-    internal void SendNavigatedFrom() => OnNavigatedFrom(new NavigatedFromEventArgs());
-    public bool SendBackButtonPressed() => OnBackButtonPressed();
 
     public Task DisplayAlert(string title, string message, string cancel) => DisplayAlertAsync(title, message, cancel);
     public Task<bool> DisplayAlert(string title, string message, string accept, string cancel) => DisplayAlertAsync(title, message, accept, cancel);
@@ -39,7 +34,6 @@ public class Page : VisualElement
 }
 
 public class NavigatedToEventArgs : EventArgs { }
-public class NavigatedFromEventArgs : EventArgs { }
 
 public class ContentPage : Page
 {
@@ -63,7 +57,6 @@ public class NavigationPage : Page
 
 public interface INavigation
 {
-    Task PushAsync(Page page);
     Task<Page?> PopAsync();
     IReadOnlyList<Page> NavigationStack { get; }
 }
@@ -73,7 +66,6 @@ internal class NavigationProxy : INavigation
     public static readonly NavigationProxy None = new(null);
     readonly Shell? _shell;
     public NavigationProxy(Shell? shell) => _shell = shell;
-    public Task PushAsync(Page page) => _shell?.PushAsync(page) ?? Task.CompletedTask;
     public async Task<Page?> PopAsync() => _shell == null ? null : await _shell.PopAsync();
     public IReadOnlyList<Page> NavigationStack => _shell?.Stack ?? Array.Empty<Page>();
 }
@@ -87,16 +79,10 @@ public class QueryPropertyAttribute : Attribute
     public string QueryId { get; }
 }
 
-public interface IQueryAttributable
-{
-    void ApplyQueryAttributes(IDictionary<string, object> query);
-}
-
 public static class Routing
 {
     internal static readonly Dictionary<string, Type> Routes = new(StringComparer.Ordinal);
     public static void RegisterRoute(string route, Type type) => Routes[route] = type;
-    public static void UnRegisterRoute(string route) => Routes.Remove(route);
 }
 
 public enum FlyoutBehavior { Disabled, Flyout, Locked }
@@ -117,7 +103,6 @@ public class ShellContent : BaseShellItem
 public class Shell : Page
 {
     public static readonly BindableProperty NavBarIsVisibleProperty = BindableProperty.Attached(typeof(Shell), "NavBarIsVisible", typeof(bool), true);
-    public static readonly BindableProperty NavBarHasShadowProperty = BindableProperty.Attached(typeof(Shell), "NavBarHasShadow", typeof(bool), true);
     public static readonly BindableProperty FlyoutBehaviorProperty = BindableProperty.Attached(typeof(Shell), "FlyoutBehavior", typeof(FlyoutBehavior), FlyoutBehavior.Flyout);
 
     readonly List<Page> _stack = new();
@@ -136,11 +121,7 @@ public class Shell : Page
     public Page? CurrentPage => _stack.Count > 0 ? _stack[^1] : _currentItem?.Content;
     internal IReadOnlyList<Page> Stack => (_currentItem?.Content is Page root ? new[] { root } : Array.Empty<Page>()).Concat(_stack).ToList();
 
-
     public static void SetNavBarIsVisible(BindableObject obj, bool value) => obj.SetValue(NavBarIsVisibleProperty, value);
-    public static bool GetNavBarIsVisible(BindableObject obj) => (bool)obj.GetValue(NavBarIsVisibleProperty)!;
-    public static void SetNavBarHasShadow(BindableObject obj, bool value) => obj.SetValue(NavBarHasShadowProperty, value);
-    public static void SetFlyoutBehavior(BindableObject obj, FlyoutBehavior value) => obj.SetValue(FlyoutBehaviorProperty, value);
 
     public override IEnumerable<Element> LogicalChildren => Items.Cast<Element>().Concat(_stack);
 
@@ -226,51 +207,41 @@ public class Shell : Page
         ApplyQuery(page, query);
         _stack.Add(page);
         Adopt(page);
-        previous?.SendNavigatedFrom();
         previous?.SendDisappearing();
         page.SendNavigatedTo();
         page.SendAppearing();
     }
 
-    void Pop(Dictionary<string, string>? query)
+    /// <summary>Takes the top pushed page off the stack; null when nothing is pushed.</summary>
+    Page? RemoveTop()
     {
-        if (_stack.Count == 0) return;
+        if (_stack.Count == 0) return null;
         var page = _stack[^1];
         _stack.RemoveAt(_stack.Count - 1);
         page.SendDisappearing();
         Release(page);
-        if (CurrentPage is Page now)
+        return page;
+    }
+
+    Page? Pop(Dictionary<string, string>? query)
+    {
+        var page = RemoveTop();
+        if (page != null && CurrentPage is Page now)
         {
             if (query != null) ApplyQuery(now, query);
             now.SendNavigatedTo();
             now.SendAppearing();
         }
+        return page;
     }
 
-    void PopAll()
-    {
-        while (_stack.Count > 0)
-        {
-            var page = _stack[^1];
-            _stack.RemoveAt(_stack.Count - 1);
-            page.SendDisappearing();
-            Release(page);
-        }
-    }
+    void PopAll() { while (RemoveTop() != null) { } }
 
-    internal Task PushAsync(Page page) { Push(page, new Dictionary<string, string>()); return Task.CompletedTask; }
-
-    internal Task<Page?> PopAsync()
-    {
-        var page = _stack.Count > 0 ? _stack[^1] : null;
-        Pop(null);
-        return Task.FromResult(page);
-    }
+    internal Task<Page?> PopAsync() => Task.FromResult(Pop(null));
 
     static void ApplyQuery(Page page, Dictionary<string, string> query)
     {
         if (query.Count == 0) return;
-        if (page is IQueryAttributable qa) qa.ApplyQueryAttributes(query.ToDictionary(k => k.Key, k => (object)k.Value));
         foreach (var attr in page.GetType().GetCustomAttributes<QueryPropertyAttribute>(true))
         {
             if (!query.TryGetValue(attr.QueryId, out var value)) continue;

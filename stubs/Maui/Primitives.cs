@@ -45,16 +45,12 @@ namespace Microsoft.Maui.Controls
 {
     public enum LayoutAlignment { Start, Center, End, Fill }
 
-    public readonly record struct LayoutOptions(LayoutAlignment Alignment, bool Expands)
+    public readonly record struct LayoutOptions(LayoutAlignment Alignment)
     {
-        public static LayoutOptions Start => new(LayoutAlignment.Start, false);
-        public static LayoutOptions Center => new(LayoutAlignment.Center, false);
-        public static LayoutOptions End => new(LayoutAlignment.End, false);
-        public static LayoutOptions Fill => new(LayoutAlignment.Fill, false);
-        public static LayoutOptions StartAndExpand => new(LayoutAlignment.Start, true);
-        public static LayoutOptions CenterAndExpand => new(LayoutAlignment.Center, true);
-        public static LayoutOptions EndAndExpand => new(LayoutAlignment.End, true);
-        public static LayoutOptions FillAndExpand => new(LayoutAlignment.Fill, true);
+        public static LayoutOptions Start => new(LayoutAlignment.Start);
+        public static LayoutOptions Center => new(LayoutAlignment.Center);
+        public static LayoutOptions End => new(LayoutAlignment.End);
+        public static LayoutOptions Fill => new(LayoutAlignment.Fill);
     }
 
     [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
@@ -68,11 +64,6 @@ namespace Microsoft.Maui.Controls
         Keyboard(string name) => _name = name;
         public static Keyboard Default { get; } = new("Default");
         public static Keyboard Numeric { get; } = new("Numeric");
-        public static Keyboard Text { get; } = new("Text");
-        public static Keyboard Email { get; } = new("Email");
-        public static Keyboard Telephone { get; } = new("Telephone");
-        public static Keyboard Url { get; } = new("Url");
-        public static Keyboard Chat { get; } = new("Chat");
         public override string ToString() => _name;
     }
 }

@@ -40,7 +40,6 @@ namespace Microsoft.Maui.Controls
         /// <summary>A property named in XAML ("TextColor", "Grid.Row").</summary>
         public string? PropertyName { get; set; }
         public object? Value { get; set; }
-        public string? TargetName { get; set; }
 
         internal void Apply(BindableObject target)
         {
@@ -55,7 +54,6 @@ namespace Microsoft.Maui.Controls
         public Type TargetType { get; }
         public Style? BasedOn { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
-        public bool ApplyToDerivedTypes { get; set; }
 
         internal void ApplyTo(BindableObject target)
         {
@@ -94,8 +92,6 @@ namespace Microsoft.Maui.Controls
 
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement element)
             => element.GetValue(VisualStateGroupsProperty) as VisualStateGroupList ?? new VisualStateGroupList();
-
-        public static void SetVisualStateGroups(VisualElement element, VisualStateGroupList value) => element.SetValue(VisualStateGroupsProperty, value);
 
         /// <summary>Applies the setters of the named state; false when no group has it.</summary>
         public static bool GoToState(VisualElement element, string name)
@@ -181,6 +177,4 @@ namespace Microsoft.Maui.Controls.Shapes
 
     public class Rectangle : Shape { }
     public class Ellipse : Shape { }
-
-    public abstract class Geometry : BindableObject { }
 }

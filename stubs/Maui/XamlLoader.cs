@@ -407,7 +407,7 @@ public static class XamlLoader
                     "String" => typeof(string), "Double" => typeof(double), "Int32" => typeof(int), "Boolean" => typeof(bool),
                     _ => throw new InvalidOperationException($"x:{local} is not supported")
                 };
-            if (xmlns.StartsWith("clr-namespace:") || xmlns.StartsWith("using:"))
+            if (xmlns.StartsWith("clr-namespace:"))
             {
                 var ns = xmlns[(xmlns.IndexOf(':') + 1)..].Split(';')[0];
                 var t = _asm.GetType(ns + "." + local) ?? typeof(XamlLoader).Assembly.GetType(ns + "." + local);

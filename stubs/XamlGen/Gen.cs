@@ -17,7 +17,6 @@ namespace XamlGen
     {
         const string XNs = "http://schemas.microsoft.com/winfx/2009/xaml";
         const string MauiNs = "http://schemas.microsoft.com/dotnet/2021/maui";
-        const string FormsNs = "http://xamarin.com/schemas/2014/forms";
         static readonly string[] MauiClrNamespaces =
         {
             "Microsoft.Maui.Controls", "Microsoft.Maui.Controls.Shapes", "Microsoft.Maui.Layouts",
@@ -30,10 +29,10 @@ namespace XamlGen
             "XamlGen", DiagnosticSeverity.Warning, isEnabledByDefault: true);
 #pragma warning restore RS2008
 
-        /// <summary>One x:Name found in a file: the element's XML namespace and local tag, the field modifier.</summary>
+        /// <summary>One x:Name found in a file: the element's XML namespace and local tag.</summary>
         sealed class NamedElement
         {
-            public string Name, XmlNs, Tag, Modifier;
+            public string Name, XmlNs, Tag;
         }
 
         /// <summary>What one XAML file yields; compared by content so the parse step caches.</summary>
@@ -44,7 +43,7 @@ namespace XamlGen
             public List<NamedElement> Names = new List<NamedElement>();
 
             string Key => Path + "|" + ClassName + "|" + Error + "|" + ErrorLine + "|" + ErrorColumn + "|" +
-                string.Join(";", Names.Select(n => n.Name + "," + n.XmlNs + "," + n.Tag + "," + n.Modifier));
+                string.Join(";", Names.Select(n => n.Name + "," + n.XmlNs + "," + n.Tag));
             public bool Equals(XamlFile other) => other != null && Key == other.Key;
             public override bool Equals(object obj) => Equals(obj as XamlFile);
             public override int GetHashCode() => Key.GetHashCode();
@@ -100,22 +99,8 @@ namespace XamlGen
                     Name = name,
                     XmlNs = element.Name.NamespaceName,
                     Tag = element.Name.LocalName,
-                    Modifier = Modifier(element.Attribute(XName.Get("FieldModifier", XNs))?.Value),
                 });
             foreach (var child in element.Elements()) Collect(child, names);
-        }
-
-        static string Modifier(string value)
-        {
-            switch ((value ?? "").Trim().ToLowerInvariant())
-            {
-                case "public": return "public";
-                case "internal": case "notpublic": case "assembly": return "internal";
-                case "protected": case "family": return "protected";
-                case "protected internal": case "familyorassembly": return "protected internal";
-                case "private protected": case "familyandassembly": return "private protected";
-                default: return "private";
-            }
         }
 
         static void Emit(SourceProductionContext spc, ImmutableArray<XamlFile> files, Compilation compilation)
@@ -166,7 +151,7 @@ namespace XamlGen
             }
             sb.AppendLine(indent + "partial class " + name).AppendLine(indent + "{");
             foreach (var f in fields)
-                sb.AppendLine(indent + "    " + f.Key.Modifier + " " + f.Value + " " + f.Key.Name + ";");
+                sb.AppendLine(indent + "    private " + f.Value + " " + f.Key.Name + ";");
             if (!hasInit)
             {
                 if (fields.Count > 0) sb.AppendLine();
@@ -185,21 +170,15 @@ namespace XamlGen
         /// <summary>The element's CLR type, fully qualified; object when its XML namespace is unknown.</summary>
         static string ResolveType(NamedElement n, Compilation compilation)
         {
-            if (n.XmlNs == MauiNs || n.XmlNs == FormsNs)
+            if (n.XmlNs == MauiNs)
             {
                 foreach (var clrNs in MauiClrNamespaces)
                     if (compilation.GetTypeByMetadataName(clrNs + "." + n.Tag) != null)
                         return "global::" + clrNs + "." + n.Tag;
                 return "global::Microsoft.Maui.Controls." + n.Tag;
             }
-            string clr = null;
-            if (n.XmlNs.StartsWith("clr-namespace:", StringComparison.Ordinal)) clr = n.XmlNs.Substring("clr-namespace:".Length);
-            else if (n.XmlNs.StartsWith("using:", StringComparison.Ordinal)) clr = n.XmlNs.Substring("using:".Length);
-            if (clr == null) return "object";
-            int semi = clr.IndexOf(';');
-            if (semi >= 0) clr = clr.Substring(0, semi);
-            clr = clr.Trim();
-            return clr.Length == 0 ? "global::" + n.Tag : "global::" + clr + "." + n.Tag;
+            if (!n.XmlNs.StartsWith("clr-namespace:", StringComparison.Ordinal)) return "object";
+            return "global::" + n.XmlNs.Substring("clr-namespace:".Length).Split(';')[0].Trim() + "." + n.Tag;
         }
     }
 }
