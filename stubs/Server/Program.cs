@@ -1,13 +1,12 @@
 // Stand-in for the app maker's web server (news, versions, update manifest, community recipes, licence activation).
-// Every answer comes from one JSON data file (see DataPath below); it is created with a small seed when missing.
+// Every answer comes from one JSON data file (--data <path>, else server-data.json here); it is created with a small seed when missing.
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
-var dataPath = DataPath(args);
-var store = Store.Load(dataPath);
-
 var builder = WebApplication.CreateBuilder(args);
+var dataPath = Path.GetFullPath(builder.Configuration["data"] ?? "server-data.json");
+var store = Store.Load(dataPath);
 // Default address unless --urls / ASPNETCORE_URLS / DOTNET_URLS says otherwise.
 if (string.IsNullOrEmpty(builder.Configuration["urls"]))
     builder.WebHost.UseUrls("http://localhost:5080");
@@ -47,13 +46,6 @@ app.MapGet("/downloads/{file}", (string file) =>
 
 // ---- REST API used by SystemePage: /api/v{version}/... ----
 var api = app.MapGroup("/api/v{version}");
-api.AddEndpointFilter(async (ctx, next) =>
-{
-    var version = ctx.HttpContext.Request.RouteValues["version"] as string ?? "";
-    return VersionText.IsValid(version)
-        ? await next(ctx)
-        : Error(400, $"Version d'API non reconnue : « {version} » (attendu par ex. 1.0.1).");
-});
 
 api.MapGet("/news/", () => store.Read(d =>
 {
@@ -100,32 +92,6 @@ app.MapPost("/api/licence/activate", () =>
 
 app.Run();
 
-// Data file: --data <path> argument, else env MYDIY_SERVER_DATA, else server-data.json in the current directory.
-static string DataPath(string[] args)
-{
-    for (int i = 0; i < args.Length; i++)
-    {
-        if (args[i] == "--data" && i + 1 < args.Length) return Path.GetFullPath(args[i + 1]);
-        if (args[i].StartsWith("--data=")) return Path.GetFullPath(args[i]["--data=".Length..]);
-    }
-    var env = Environment.GetEnvironmentVariable("MYDIY_SERVER_DATA");
-    return Path.GetFullPath(string.IsNullOrWhiteSpace(env) ? "server-data.json" : env);
-}
-
-static class VersionText
-{
-    public static bool IsValid(string v) => Regex.IsMatch(v, @"^\d{1,6}(\.\d{1,6}){0,3}$");
-
-    // "1.0" and "1.0.0" name the same version.
-    public static string Norm(string v)
-    {
-        if (!IsValid(v)) return v;
-        var parts = v.Split('.').Select(int.Parse).ToList();
-        while (parts.Count > 1 && parts[^1] == 0) parts.RemoveAt(parts.Count - 1);
-        return string.Join('.', parts);
-    }
-}
-
 class ServerData
 {
     public List<NewsItem> news { get; set; } = new();
@@ -133,9 +99,7 @@ class ServerData
     public List<Recette> recettes { get; set; } = new();
 
     public VersionEntry? Latest() => versions.OrderByDescending(v => v.build_number).FirstOrDefault();
-    public VersionEntry? Find(string version) =>
-        versions.Where(v => VersionText.Norm(v.Version ?? "") == VersionText.Norm(version))
-                .OrderByDescending(v => v.build_number).FirstOrDefault();
+    public VersionEntry? Find(string version) => versions.FirstOrDefault(v => v.Version == version);
 }
 
 class NewsItem
@@ -207,13 +171,7 @@ class Store
         lock (_lock) { f(_data); Save(); }
     }
 
-    void Save()
-    {
-        Directory.CreateDirectory(Path.GetDirectoryName(_path)!);
-        var tmp = _path + ".tmp";
-        File.WriteAllText(tmp, JsonSerializer.Serialize(_data, Json));
-        File.Move(tmp, _path, overwrite: true);
-    }
+    void Save() => File.WriteAllText(_path, JsonSerializer.Serialize(_data, Json));
 
     static ServerData Seed() => new()
     {
