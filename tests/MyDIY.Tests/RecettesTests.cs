@@ -41,7 +41,7 @@ public class RecettesTests
         var rouverte = d.RunAll("tap Givrée R1", "show");
         Assert.Contains("Entry EntryNomRecette Givrée R1\n", rouverte);
         Assert.Equal(lignes, Lignes(rouverte));
-        var puces = Tous(d.CurrentPage!).OfType<Button>().ToList();
+        var puces = TestApp.Tree(d.CurrentPage!).OfType<Button>().ToList();
         Assert.Equal((Colors.White, Color.FromArgb("#EC4899")), (puces.First(b => b.Text == "🧪 DIY").BackgroundColor, puces.First(b => b.Text == "🍹 Mixo").BackgroundColor));
         Assert.Equal((Color.FromArgb("#F59E0B"), Colors.White), (puces.First(b => b.Text == "🟠 Brouillon").BackgroundColor, puces.First(b => b.Text == "✅ Validé").BackgroundColor));
         Assert.DoesNotContain("EXCEPTION", string.Join("", d.Alerts) + liste + rouverte);
@@ -62,15 +62,13 @@ public class RecettesTests
         DataService.Instance.SauvegarderRecette(new Recipe { Nom = "Partage R3", VolumeTotal = 30 },
             new() { new RecipeLine { Nom = "Fraise", PourcentageIngredient = 60 }, new RecipeLine { Nom = "Menthe", PourcentageIngredient = 40 } });
         var d = TestApp.Show(new RecettesPage(new DatabaseService()));
-        Tous(d.CurrentPage!).OfType<Button>().First(b => (b.BindingContext as RecetteLocal)?.Nom == "Partage R3").SendClicked();
+        TestApp.Tree(d.CurrentPage!).OfType<Button>().First(b => (b.BindingContext as RecetteLocal)?.Nom == "Partage R3").SendClicked();
         d.Run("wait 0");
         var page = Assert.IsType<FauxPartage>(d.CurrentPage);
         Assert.Equal(("Partage R3", "Fraise : 60 %\nMenthe : 40 %", ""), (page.Nom, page.Composition, page.Desc));
     }
 
     static int Nombre<T>(Task<List<T>> liste) => liste.Result.Count;
-
-    static IEnumerable<Element> Tous(Element e) => e.LogicalChildren.SelectMany(c => Tous(c).Prepend(c));
 
     // Ce que montre la formule : nom, %, ml et g de chaque ligne, puis les totaux
     static string Formule(Driver d)

@@ -9,8 +9,6 @@ public class StartTests
 {
     static Driver Start() => new Driver().Start(MauiProgram.CreateMauiApp);
 
-    static IEnumerable<Element> Tree(Element e) => e.LogicalChildren.SelectMany(c => Tree(c).Prepend(c));
-
     [Fact]
     public async Task Le_demarrage_charge_puis_montre_les_compteurs_de_l_accueil()
     {
@@ -57,7 +55,7 @@ public class StartTests
         foreach (var id in tous) Preferences.Set($"module_{id}_installed", true);
         d.RunAll("back", "tap Outils");
         var outils = d.CurrentPage!;
-        var boutons = Tree(outils).OfType<Button>().Where(b => b.Text == "OUVRIR").ToList();
+        var boutons = TestApp.Tree(outils).OfType<Button>().Where(b => b.Text == "OUVRIR").ToList();
         Assert.Equal(24, boutons.Count);
         foreach (var b in boutons)
         {

@@ -5,7 +5,7 @@ using Microsoft.Maui.Controls;
 
 namespace MyDIY.Tests;
 
-/// <summary>One app-data folder for the whole run, and a driver showing a page.</summary>
+/// <summary>One app-data folder for the whole run, a driver showing a page, and the elements of a page.</summary>
 static class TestApp
 {
     [ModuleInitializer]
@@ -17,4 +17,7 @@ static class TestApp
     }
 
     public static Driver Show(Page page) => new Driver().Show(page);
+
+    /// <summary>Every element under <paramref name="e"/>, hidden ones too.</summary>
+    public static IEnumerable<Element> Tree(Element e) => e.LogicalChildren.SelectMany(c => Tree(c).Prepend(c));
 }
