@@ -210,7 +210,7 @@ public partial class SystemePage : ContentPage
                     foreach (var item in result.whats_new)
                     {
                         // Ajouter un titre pour le bloc "Nouveautés"
-                        if (LatestUpdates.Count == 0)
+                        if (item == result.whats_new[0])
                         {
                             LatestUpdates.Add(new NewsItem 
                             { 
@@ -620,7 +620,7 @@ public partial class SystemePage
             WidthRequest = 40,
             HeightRequest = 40
         };
-        backButton.SetBinding(VisualElement.ShadowProperty, new Binding("Shadow", source: softCard));
+        backButton.Shadow = (Shadow)softCard.Setters.First(s => s.Property == VisualElement.ShadowProperty).Value;
         backButton.Clicked += OnBackClicked;
 
         var header = new HorizontalStackLayout
