@@ -1,4 +1,5 @@
 using System.Globalization;
+using Microsoft.Maui.Controls;
 
 namespace MyDIY.Tests;
 
@@ -66,5 +67,21 @@ public class CoilTests
         Assert.Contains("Label LblWrapsResult 6\n", shown);
         Assert.Contains("Slider SliderTargetOhm 0.75\n", shown);
         Assert.Contains("Entry EntryTargetOhm 0.75\n", shown);
+    }
+
+    [Fact]
+    public void CoilPro_la_fiche_materiau_et_les_conseils_ont_un_fond_teinte_de_leur_couleur()
+    {
+        var page = new CoilProPage();
+        TestApp.Show(page).RunAll("tap Wattage", "type EntryResWatt 0,1");
+        // "#RRGGBB" + "22" : la couleur d'accent avec une faible opacité
+        Border Carte(string texte)
+        {
+            Element? e = TestApp.Tree(page).OfType<Label>().First(l => l.Text.StartsWith(texte));
+            while (e is not Border) e = e!.Parent;
+            return (Border)e;
+        }
+        Assert.Equal("#EF444422", Carte("Alliage FeCrAl").BackgroundColor.ToRgbaHex(true));
+        Assert.Equal("#F43F5E22", Carte("⚠️ Résistance < 0.15Ω").BackgroundColor.ToRgbaHex(true));
     }
 }

@@ -150,4 +150,16 @@ public class ToolPagesTests
         Assert.Contains("Label LblCount 2 mol.\n", shown);
         Assert.Contains("Label - Vanilline\n", shown);
     }
+
+    [Fact]
+    public void AccuPro_le_badge_de_format_et_la_piste_des_courbes_sont_teintes_de_leur_couleur()
+    {
+        var page = new AccuProPage();
+        TestApp.Show(page).RunAll("tap Courbes");
+        // "#RRGGBB" + "33" : la couleur de l'accu ou du courant avec une faible opacité
+        var ligne = TestApp.Tree(page).OfType<HorizontalStackLayout>().First(h => h.Children.OfType<Label>().Any(l => l.Text == "Samsung 30Q"));
+        Assert.Equal("#10B98133", ligne.Children.OfType<Border>().Single().BackgroundColor.ToRgbaHex(true));
+        var piste = TestApp.Tree(page).OfType<Border>().First(b => b.Content is Border && b.HeightRequest == 50);
+        Assert.Equal("#10B98133", piste.BackgroundColor.ToRgbaHex(true));
+    }
 }

@@ -29,7 +29,7 @@ public partial class CoilProPage : ContentPage
         {
             WattageAdvicePanel.Children.Add(new Border
             {
-                BackgroundColor = Color.FromArgb(color + "22"),
+                BackgroundColor = Color.FromRgba(color + "22"),
                 StrokeThickness = 0,
                 StrokeShape = new RoundRectangle { CornerRadius = 8 },
                 Padding = new Thickness(12, 8),

@@ -114,7 +114,7 @@ public partial class CoilProPage : ContentPage
         LblMatDesc.Text      = mat.Desc;
         LblModeTC.Text       = mat.Mode;
         LblModeTC.TextColor  = mat.TCR > 1000 ? Color.FromArgb("#10B981") : Color.FromArgb("#6366F1");
-        FicheMatBorder.BackgroundColor = Color.FromArgb($"{mat.Color}22");
+        FicheMatBorder.BackgroundColor = Color.FromRgba($"{mat.Color}22");
     }
 
     // ── AWG/SWG convert ───────────────────────────────────────────

@@ -140,7 +140,7 @@ public partial class AccuProPage : ContentPage
             });
             nameRow.Add(new Border
             {
-                BackgroundColor = Color.FromArgb(a.Color + "33"),
+                BackgroundColor = Color.FromRgba(a.Color + "33"),
                 StrokeThickness = 0,
                 StrokeShape = new Microsoft.Maui.Controls.Shapes.RoundRectangle { CornerRadius = 6 },
                 Padding = new Thickness(6, 2),
@@ -270,7 +270,7 @@ public partial class AccuProPage : ContentPage
                 bar.Add(new Label { Text = $"{v:F2}", FontSize = 8, TextColor = Color.FromArgb(cutColor), HorizontalOptions = LayoutOptions.Center });
                 bar.Add(new Border
                 {
-                    BackgroundColor = Color.FromArgb(cutColor + "33"),
+                    BackgroundColor = Color.FromRgba(cutColor + "33"),
                     StrokeThickness = 0,
                     StrokeShape = new Microsoft.Maui.Controls.Shapes.RoundRectangle { CornerRadius = 2 },
                     HeightRequest = 50,
