@@ -73,7 +73,7 @@ public partial class LearningTracker
         var deviation = Math.Abs(watts - rec);
 
         // Score: 100 − (deviation / rec × 40) − ((1 − surfaceRatio) × 30)
-        var score = 100 - (deviation / rec * 40) - ((1 - 0.3) * 30); // 0.3 = fallback if surface==0
+        var score = 100 - (deviation / rec * 40) - ((1 - 1.0) * 30); // 1.0 = neutral fallback: no surface is given here
 
         if (double.IsNaN(score) || double.IsInfinity(score))
             return 50.0;

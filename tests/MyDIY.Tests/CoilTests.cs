@@ -84,4 +84,13 @@ public class CoilTests
         Assert.Equal("#EF444422", Carte("Alliage FeCrAl").BackgroundColor.ToRgbaHex(true));
         Assert.Equal("#F43F5E22", Carte("⚠️ Résistance < 0.15Ω").BackgroundColor.ToRgbaHex(true));
     }
+
+    [Fact]
+    public void LearningTracker_le_wattage_recommande_donne_le_score_optimal()
+    {
+        var tracker = LearningTracker.Instance;
+        double score = tracker.ComputeEfficiencyScore(1, "KANTHAL", 27, 0.5, 60);
+        Assert.Equal(100, score);
+        Assert.StartsWith("🎯 Optimal", tracker.AdvisoryMessage(score, "KANTHAL", 60).message);
+    }
 }
