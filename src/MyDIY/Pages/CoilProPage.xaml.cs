@@ -7,7 +7,7 @@ public partial class CoilProPage : ContentPage
     // ── Matériaux ─────────────────────────────────────────────────
     private string _materiau = "Kanthal A1";
     private string _typeCoil = "Single";
-    private string _meche    = "Coton";
+    private string _meche    = "Coton japonais";
     private int    _activeTab;
 
     // ── Constructor ───────────────────────────────────────────────

@@ -677,7 +677,7 @@ public partial class CoilProPage : ContentPage
     private static FlexLayout ChipPanel() => new()
     {
         Wrap = FlexWrap.Wrap,
-        Direction = FlexDirection.Column,
+        Direction = FlexDirection.Row,
         JustifyContent = FlexJustify.Start
     };
 
