@@ -95,6 +95,26 @@ public class ToolPagesTests
     }
 
     [Fact]
+    public void SafetyChecker_regule_suit_la_puissance_du_build()
+    {
+        // 20 W sur 0,5 Ω : V = √(20 × 0,5) = 3,16 V, I = 6,3 A
+        var shown = Shown(new SafetyCheckerPage(), "type EntryBuildOhm 0.5", "type EntryBuildWatts 20");
+        Assert.Contains("Label LblVoltageDrop 3.16 V\n", shown);
+        Assert.Contains("Label LblCurrentDraw 6.3 A\n", shown);
+        Assert.Contains("Label LblActualWatts 20 W\n", shown);
+    }
+
+    [Fact]
+    public void SafetyChecker_en_serie_la_CDR_ne_s_additionne_pas()
+    {
+        // 8,4 V sur 0,3 Ω = 28 A, au-delà des 20 A que porte chaque batterie en série
+        var shown = Shown(new SafetyCheckerPage(), "tap Méca Série", "tap 3+");
+        Assert.Contains("Label LblGlobalStatus Build DANGEREUX\n", shown);
+        Assert.Contains("Label LblMinOhm 0.42 Ω\n", shown);
+        Assert.Contains("Label LblBattLife ~11 min\n", shown);
+    }
+
+    [Fact]
     public void SafetyChecker_lit_les_decimales_sur_un_telephone_francais()
     {
         var culture = CultureInfo.CurrentCulture;

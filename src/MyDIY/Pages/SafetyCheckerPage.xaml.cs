@@ -107,10 +107,12 @@ public partial class SafetyCheckerPage : ContentPage
         if (buildWatts <= 0) buildWatts = 60;
 
         // ---- Tension réelle sur la résistance ----
-        double voltage = modVoltage;
+        // Régulé : V = √(P × R), bornée par la tension max du mod ; méca : tension batterie
+        double voltage = _modType == "Regulated" ? Math.Min(modVoltage, Math.Sqrt(buildWatts * buildOhm)) : modVoltage;
 
-        // ---- Courant total (toutes les batteries en //) ----
-        double totalCDR    = battCDR * _battCount;
+        // ---- Courant total (batteries en //, en série chaque batterie porte tout le courant) ----
+        int    enParallele = _modType == "Serie" ? 1 : _battCount;
+        double totalCDR    = battCDR * enParallele;
         double current     = voltage / buildOhm;
 
         // ---- Watts réels ----
@@ -123,7 +125,7 @@ public partial class SafetyCheckerPage : ContentPage
 
         // ---- Autonomie batterie estimée ----
         // vape average = 2500mAh par batterie
-        double capacity    = 2500 * _battCount;  // en mAh
+        double capacity    = 2500 * enParallele; // en mAh
         double avgCurrent  = current * 0.5;      // utilisation estimée à 50%
         double battLifeMin = avgCurrent > 0
                              ? (capacity / 1000.0) / avgCurrent * 60
