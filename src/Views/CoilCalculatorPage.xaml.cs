@@ -329,13 +329,14 @@ public partial class CoilCalculatorPage : ContentPage
         if (targetOhm <= 0) targetOhm = 0.3;
         if (wraps <= 0) wraps = 7;
 
-        // Longueur de fil totale = wraps × wrapLen + paddings
-        double wireLengthMeters = wraps * wrapLen;
+        // Longueur de fil d'un coil pour la cible : R = ρ·L/A → L = R_coil / (Ω/m), + paddings
+        double coilOhm = _config == "Dual" ? targetOhm * 2 : _config == "Serie" ? targetOhm / 2 : targetOhm;
+        double wireLengthMeters = coilOhm / ohmsPerMeter;
         double wireLengthMm = wireLengthMeters * 1000;
 
         // Ajout des montants (chicken lips / paddings)
         double padding = 10; // mm
-        int configMultiplier = _config == "Dual" ? 2 : 1;
+        int configMultiplier = _config == "Dual" || _config == "Serie" ? 2 : 1;
         double totalWire = (wireLengthMm + padding) * configMultiplier;
 
         LblWireLength.Text = $"{totalWire:F0}";
@@ -357,8 +358,8 @@ public partial class CoilCalculatorPage : ContentPage
         // Longueur axiale de la bobine (hauteur du coil)
         double coilLength = wraps * pitch;
 
-        // Surface latérale (cylindrique) = π × d_fil × L_axiale
-        double lateralSurface = Math.PI * wireDia * coilLength;
+        // Surface latérale du fil (cylindrique) = π × d_fil × L_fil, L_fil = wraps × π × (Ø_int + d_fil)
+        double lateralSurface = Math.PI * wireDia * (wraps * Math.PI * (innerDia + wireDia));
 
         // Multiplicateur exotique
         if (!ExotiqueMultiplier.TryGetValue(_coilType, out double exoticMult))
@@ -422,7 +423,7 @@ public partial class CoilCalculatorPage : ContentPage
             SafetyBar.BackgroundColor = AccentWarm;
             LblSafetyStatus.Text = "⚠ Limite";
             LblSafetyStatus.TextColor = AccentWarm;
-            LblBatteryInfo.Text = $"{amperes:F1}A — Utilisez une batterie ≥ 25A CDR";
+            LblBatteryInfo.Text = $"{amperes:F1}A — Utilisez une batterie ≥ 30A CDR";
         }
         else
         {

@@ -93,4 +93,32 @@ public class CoilTests
         Assert.Equal(100, score);
         Assert.StartsWith("🎯 Optimal", tracker.AdvisoryMessage(score, "KANTHAL", 60).message);
     }
+
+    [Fact]
+    public void CoilCalculator_onglet_Fil_suit_la_resistance_cible_et_compte_les_deux_coils_en_serie()
+    {
+        var d = TestApp.Show(new CoilCalculatorPage());
+        // Kanthal 0,4 mm : 11,54 Ω/m ; 0,5 Ω → 43,3 mm + 10 mm de pattes
+        var shown = d.RunAll("tap Fil", "type EntryTargetOhmWire 0,5", "show");
+        Assert.Contains("Label LblWireLength 53\n", shown);
+        // en série, chaque coil fait 0,25 Ω : 21,7 + 10 mm, deux coils
+        shown = d.RunAll("tap Série", "show");
+        Assert.Contains("Label LblWireLengthPerCoil 32\n", shown);
+        Assert.Contains("Label LblWireLength 63\n", shown);
+    }
+
+    [Fact]
+    public void CoilCalculator_onglet_Surface_suit_le_diametre_et_la_longueur_de_fil()
+    {
+        var shown = TestApp.Show(new CoilCalculatorPage()).RunAll("type EntryInnerDiameter 2,5", "tap Surface", "show");
+        // π × 0,4 × (7 × π × 2,9) = 80 mm²
+        Assert.Contains("Label LblSurface 80\n", shown);
+    }
+
+    [Fact]
+    public void CoilCalculator_entre_25_et_30_A_conseille_une_batterie_d_au_moins_30_A()
+    {
+        var shown = TestApp.Show(new CoilCalculatorPage()).RunAll("type EntryKnownOhm 0,15", "type EntryVoltage 4,2", "show");
+        Assert.Contains("Label LblBatteryInfo 28,0A — Utilisez une batterie ≥ 30A CDR\n", shown);
+    }
 }

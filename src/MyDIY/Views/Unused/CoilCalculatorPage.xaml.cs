@@ -70,7 +70,7 @@ namespace MyDIY
             else if (wireDiam <= 0.25) awgText = "≈ 30 AWG";
             else if (wireDiam <= 0.32) awgText = "≈ 28 AWG";
             else if (wireDiam <= 0.40) awgText = "≈ 26 AWG";
-            else if (wireDiam <= 0.51) awgText = "≈ 25 AWG";
+            else if (wireDiam <= 0.51) awgText = "≈ 24 AWG";
             else if (wireDiam <= 0.64) awgText = "≈ 22 AWG";
             else awgText = "≈ 20 AWG";
 
