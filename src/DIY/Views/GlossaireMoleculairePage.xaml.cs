@@ -387,7 +387,7 @@ public partial class GlossaireMoleculairePage : ContentPage
 
     View BuildMolCard(Molecule mol)
     {
-        bool H3XX_Critique = mol.MentionsH.Any(h => h.StartsWith("H3") && int.Parse(h[1..]) < 340)
+        bool H3XX_Critique = mol.MentionsH.Any(h => h is "H300" or "H301" or "H304" or "H310" or "H311")
                              || mol.MentionsH.Contains("H331") || mol.MentionsH.Contains("H330");
         bool Restricte     = mol.StatutRIFM.Contains("Restricté") || mol.StatutRIFM.Contains("Prohib") || mol.StatutRIFM.Contains("Interdit");
 
@@ -435,7 +435,7 @@ public partial class GlossaireMoleculairePage : ContentPage
 
         var badge = new Border
         {
-            BackgroundColor  = Color.FromArgb(mol.Color + "22"),
+            BackgroundColor  = Color.FromRgba(mol.Color + "22"),
             StrokeThickness  = 0,
             StrokeShape      = new RoundRectangle { CornerRadius = new CornerRadius(8) },
             Padding          = new Thickness(8, 4),
@@ -471,7 +471,7 @@ public partial class GlossaireMoleculairePage : ContentPage
 
         AddCell(0, "N° CAS",   mol.CAS, "#475569");
         AddCell(1, "ÉBULL.",   $"{mol.PointEbullition:F0}°C", "#6366F1");
-        AddCell(2, "SEUIL OLF.", mol.SeuilOlfactif < 0.001 ? $"{mol.SeuilOlfactif*1000:F4}" : $"{mol.SeuilOlfactif:G3}", "#10B981");
+        AddCell(2, "SEUIL OLF.", mol.SeuilOlfactif < 0.001 ? $"{mol.SeuilOlfactif:0.##E+0}" : $"{mol.SeuilOlfactif:G3}", "#10B981");
         AddCell(3, "RIFM",     mol.IndexRIFM > 0 ? $"#{mol.IndexRIFM}" : "N/A", "#8B5CF6");
         content.Add(dataGrid);
 
@@ -503,7 +503,7 @@ public partial class GlossaireMoleculairePage : ContentPage
                                 Margin = new Thickness(0, 0, 0, 2) });
         content.Add(new Border
         {
-            BackgroundColor  = Color.FromArgb(mol.Color + "14"),
+            BackgroundColor  = Color.FromRgba(mol.Color + "14"),
             StrokeThickness  = 0,
             StrokeShape      = new RoundRectangle { CornerRadius = new CornerRadius(8) },
             Padding          = new Thickness(10, 8),
