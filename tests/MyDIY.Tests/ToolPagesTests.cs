@@ -161,6 +161,11 @@ public class ToolPagesTests
         var shown = Shown(new SevragePage(), "type EntryNicActuelle 18", "type EntryDureeTotal 12", "type EntryPalier 3");
         Assert.Contains("Label LblNbPaliers 4\n", shown);
         Assert.Contains("Label LblReductionParPalier 4.5 mg\n", shown);
+
+        // Une durée qui n'est pas un multiple du palier : le dernier palier s'arrête à la durée totale
+        shown = Shown(new SevragePage(), "type EntryDureeTotal 10");
+        Assert.Contains("Label - S9→S10\n", shown);
+        Assert.Contains("Label - 🎉 Semaine 11+ : 0 mg/ml — Objectif atteint !\n", shown);
     }
 
     [Fact]
@@ -181,5 +186,18 @@ public class ToolPagesTests
         Assert.Equal("#10B98133", ligne.Children.OfType<Border>().Single().BackgroundColor.ToRgbaHex(true));
         var piste = TestApp.Tree(page).OfType<Border>().First(b => b.Content is Border && b.HeightRequest == 50);
         Assert.Equal("#10B98133", piste.BackgroundColor.ToRgbaHex(true));
+    }
+
+    [Fact]
+    public void GlossaireMoleculaire_fiche_en_teintes_legeres_et_seuil_a_sa_vraie_valeur()
+    {
+        var page = new GlossaireMoleculairePage();
+        var shown = Shown(page, "type SearchMol vanilline");
+        Assert.Contains("Label - SEUIL OLF.\nLabel - 2.2E-4\n", shown);
+
+        string Fond(string texte) => TestApp.Tree(page).OfType<Border>() // la dernière : celle de la fiche, après les filtres
+            .Last(b => b.Content is Label l && l.Text == texte).BackgroundColor.ToRgbaHex(true);
+        Assert.Equal("#8B5CF622", Fond("Aldéhyde"));
+        Assert.Equal("#8B5CF614", Fond("✅ Sûr aux concentrations standard < 5%. À haute dose peut jaunir les coils SS316L."));
     }
 }

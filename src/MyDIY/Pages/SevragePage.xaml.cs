@@ -46,7 +46,7 @@ public partial class SevragePage : ContentPage
             double debut = actuelle - i * perPalier;
             double fin = Math.Max(objectif, actuelle - (i + 1) * perPalier);
             int semaineDeb = (int)(i * palier) + 1;
-            int semaineFin = (int)((i + 1) * palier);
+            int semaineFin = (int)Math.Min((i + 1) * palier, dureeTotal);
 
             string cPalier;
             if (debut >= 15) cPalier = "#F43F5E";
