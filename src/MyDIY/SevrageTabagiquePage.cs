@@ -16,6 +16,7 @@ public partial class SevrageTabagiquePage : ContentPage
     private string _humeurJour   = "😊";
     private DateTime _dateDebut  = DateTime.Today;
     private List<JournalEntry> _journal = new();
+    private EventHandler? _barDependanceResize, _barProgressionResize;
 
     public SevrageTabagiquePage()
     {
@@ -157,13 +158,18 @@ public partial class SevrageTabagiquePage : ContentPage
         double tabacKg = _cigJour * _anneesTabac * 365 * 0.9 / 1000.0;
         LblTabacCumule.Text = tabacKg < 1 ? $"{tabacKg * 1000:F0} g" : $"{tabacKg:F1} kg";
 
-        // Animate barre dépendance
-        BarDependance.SizeChanged -= null;
+        // Animate barre dépendance : largeur posée tout de suite, puis à chaque redimensionnement de la piste
         var track = BarDependance.Parent as Border;
-        if (track != null) track.SizeChanged += (_, _) =>
+        if (track != null)
         {
-            BarDependance.WidthRequest = Math.Max(4, track.Width * depScore / 10.0);
-        };
+            track.SizeChanged -= _barDependanceResize;
+            _barDependanceResize = (_, _) =>
+            {
+                BarDependance.WidthRequest = Math.Max(4, track.Width * depScore / 10.0);
+            };
+            track.SizeChanged += _barDependanceResize;
+            _barDependanceResize(track, EventArgs.Empty);
+        }
         LblDepDetail.Text = depScore >= 8
             ? $"Dépendance très forte. Votre cerveau s'est adapté à {_cigJour} cigarettes/jour sur {_anneesTabac} ans. Le switch nécessitera une nicotine élevée et une stratégie progressive."
             : depScore >= 6

@@ -148,10 +148,14 @@ public partial class SevrageTabagiquePage : ContentPage
             ? Color.FromArgb("#F0FDF4")
             : Color.FromArgb("#F8FAFC");
 
-        BarProgression.SizeChanged -= null;
         var trackBorder = BarProgression.Parent as Border;
         if (trackBorder != null)
-            trackBorder.SizeChanged += (_, _) => { BarProgression.WidthRequest = Math.Max(4, trackBorder.Width * pct / 100); };
+        {
+            trackBorder.SizeChanged -= _barProgressionResize;
+            _barProgressionResize = (_, _) => { BarProgression.WidthRequest = Math.Max(4, trackBorder.Width * pct / 100); };
+            trackBorder.SizeChanged += _barProgressionResize;
+            _barProgressionResize(trackBorder, EventArgs.Empty);
+        }
 
         BuildJalons(joursActuels);
 

@@ -353,7 +353,7 @@ public partial class SevrageTabagiquePage : ContentPage
         TypeFumeurPanel = new FlexLayout
         {
             Wrap           = FlexWrap.Wrap,
-            Direction      = FlexDirection.Column,
+            Direction      = FlexDirection.Row,
             JustifyContent = FlexJustify.Start
         };
 
