@@ -287,7 +287,12 @@ public partial class SevrageTabagiquePage
                 _journal = JsonSerializer.Deserialize<List<JournalEntry>>(
                                File.ReadAllText(JournalPath)) ?? new();
         }
-        catch { _journal = new(); }
+        catch
+        {
+            // Fichier illisible : mis de côté pour que le prochain enregistrement ne l'écrase pas
+            _journal = new();
+            try { File.Move(JournalPath, JournalPath + ".illisible", true); } catch { }
+        }
     }
 
     // ─────────────────────────────────────────────────────
