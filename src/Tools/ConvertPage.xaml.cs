@@ -58,12 +58,12 @@ public partial class ConvertPage : ContentPage
             // Calcul : Gouttes / Ratio = Millilitres
             double ml = drops / _ratio;
             EntryMl.Text = Math.Round(ml, 2).ToString(); // On arrondit à 2 décimales
-            UpdateVisualText();
         }
         else if (string.IsNullOrEmpty(EntryDrops.Text))
         {
             EntryMl.Text = "";
         }
+        UpdateVisualText();
 
         _isUpdating = false;
     }
@@ -78,12 +78,12 @@ public partial class ConvertPage : ContentPage
             // Calcul : Millilitres * Ratio = Gouttes
             double drops = ml * _ratio;
             EntryDrops.Text = Math.Round(drops, 0).ToString(); // On arrondit à 0 décimale pour des gouttes
-            UpdateVisualText();
         }
         else if (string.IsNullOrEmpty(EntryMl.Text))
         {
             EntryDrops.Text = "";
         }
+        UpdateVisualText();
 
         _isUpdating = false;
     }
@@ -94,6 +94,7 @@ public partial class ConvertPage : ContentPage
         {
             LblVisualText.Text = $"{drops:0} gouttes ≈ {ml:0.##} ml";
         }
+        else LblVisualText.Text = "";
     }
 
     private async void OnBackClicked(object sender, EventArgs e)
