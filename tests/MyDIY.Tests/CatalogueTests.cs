@@ -1,3 +1,6 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+
 namespace MyDIY.Tests;
 
 public class CatalogueTests
@@ -45,6 +48,37 @@ public class CatalogueTests
         Assert.Contains("LblCatalogueCount 1 produit(s)", shown);
         Assert.Contains(mixo, shown);
         Assert.DoesNotContain(diy, shown);
+    }
+
+    [Fact]
+    public void Une_fiche_modifiee_garde_ses_valeurs_et_montre_son_nom()
+    {
+        var (nom, renomme) = (Unique("Base"), Unique("Booster"));
+        Database.Instance.TryAddProduct(nom, "Zoe", 12.50m, 20, 30m, 14, famille: "Nicotine", isMixo: false);
+        var d = TestApp.Show(new FabricantsPage());
+        d.RunAll($"tap {nom}", $"type {nom} {renomme}", "tap LblConfirm");
+        var p = Database.Instance.GetAllProducts().Single(x => x.Nom == renomme);
+        Assert.Equal((12.50m, 20, 30m, 14, "Nicotine", false), (p.Prix, p.Dosage, p.Contenance, p.Maturation, p.Famille, p.IsMixo));
+
+        // La ligne du nom (et des badges) de la fiche a une hauteur
+        var nomLabel = TestApp.Tree(d.CurrentPage!).OfType<Label>().Single(l => l.Text == renomme);
+        Assert.Equal(GridLength.Star, ((Grid)nomLabel.Parent!).RowDefinitions[(int)nomLabel.GetValue(Grid.RowProperty)!].Height);
+    }
+
+    [Fact]
+    public void Une_fiche_modifiee_garde_son_type_et_n_ecrase_aucune_autre_fiche()
+    {
+        var (marque, produit) = (Unique("Marque"), Unique("Mojito"));
+        Database.Instance.TryAddBrand(marque);
+        Database.Instance.TryAddProduct(produit, "Bob", 9.90m, 5, 10m, 30, famille: "Arôme", isMixo: true);
+        static string Fiches() => string.Join(";", Database.Instance.GetAllProducts().Select(p => $"{p.Id} {p.Nom}")
+            .Concat(Database.Instance.GetAllBrands().Select(f => $"{f.Id} {f.Nom}")));
+        var avant = Fiches();
+        var d = TestApp.Show(new FabricantsPage());
+        d.RunAll($"tap {marque}", "tap 🍹  MIXO", "tap LblConfirm",
+            "tap LblMixoTab", $"tap {produit}", "tap 🧪  MODE DIY", "type currentFabricantEntry Pirate", "tap LblConfirm");
+        Assert.Equal(avant, Fiches());
+        Assert.Empty(d.Alerts);
     }
 
     static Ingredient Arome(string nom, string famille, int stock) =>

@@ -688,11 +688,11 @@ public partial class FabricantsPage : ContentPage
         BtnAddBorder.BackgroundColor = _isMixoMode ? Color.FromArgb("#FDF2F8") : Color.FromArgb("#EDE9FE");
 
         // Adapter les couleurs des bordures explicites (pour éviter les {}{} inline résiduels)
-        ((VisualElement)SearchProducts.Parent.Parent).BackgroundColor = _isMixoMode
+        ((VisualElement)SearchProducts.Parent).BackgroundColor = _isMixoMode
             ? Color.FromArgb("#FDF2F8")
             : Color.FromArgb("#F1F5F9");
 
-        ((VisualElement)SearchBrands.Parent.Parent).BackgroundColor = _isMixoMode
+        ((VisualElement)SearchBrands.Parent).BackgroundColor = _isMixoMode
             ? Color.FromArgb("#FDF2F8")
             : Color.FromArgb("#F1F5F9");
 
@@ -770,6 +770,7 @@ public partial class FabricantsPage : ContentPage
     private void LoadData()
     {
         var db = Database.Instance;
+        _familySelected = "";
         _allProducts = db.GetAllProducts().Where(p => p.IsMixo == _isMixoMode).ToList();
         _allBrands   = db.GetAllBrands();
 
@@ -937,6 +938,7 @@ public partial class FabricantsPage : ContentPage
     {
         _editingBrand         = null;
         _modalIsFabricant     = true;
+        EntryPseudo.Text      = "";
         LblModalMode.Text     = "🧪  NOUVEAU FABRICANT";
         LblModalTitle.Text    = "Ajouter un fabricant";
         ModalFieldsPanel.IsVisible = true;
@@ -969,19 +971,20 @@ public partial class FabricantsPage : ContentPage
     {
         ModalTypePanel.Children.Clear();
 
-        var btnDIY = MakeModalTypeTab("MODE DIY", _isMixoMode ? Color.FromArgb("#F8FAFC") : Color.FromArgb("#8B5CF6"), _isMixoMode ? Color.FromArgb("#94A3B8") : Colors.White, "🧪");
+        // Le type ne change que pour une nouvelle fiche : une fiche modifiée garde le sien
+        var btnDIY = MakeModalTypeTab("MODE DIY", _modalIsFabricant ? Color.FromArgb("#8B5CF6") : Color.FromArgb("#F8FAFC"), _modalIsFabricant ? Colors.White : Color.FromArgb("#94A3B8"), "🧪");
         var tapDIY = new TapGestureRecognizer();
         tapDIY.Tapped += (_, _) =>
         {
-            if (!_modalIsFabricant) { _modalIsFabricant = true; RebuildModalFields(); }
+            if (!_modalIsFabricant && _editingBrand is null) { _modalIsFabricant = true; RebuildModalFields(); BuildModalTypePanel(); }
         };
         btnDIY.GestureRecognizers.Add(tapDIY);
 
-        var btnMix = MakeModalTypeTab("MIXO", _isMixoMode ? Color.FromArgb("#EC4899") : Color.FromArgb("#F8FAFC"), _isMixoMode ? Colors.White : Color.FromArgb("#94A3B8"), "🍹");
+        var btnMix = MakeModalTypeTab("MIXO", _modalIsFabricant ? Color.FromArgb("#F8FAFC") : Color.FromArgb("#EC4899"), _modalIsFabricant ? Color.FromArgb("#94A3B8") : Colors.White, "🍹");
         var tapMix = new TapGestureRecognizer();
         tapMix.Tapped += (_, _) =>
         {
-            if (_modalIsFabricant) { _modalIsFabricant = false; RebuildModalFields(); }
+            if (_modalIsFabricant && _editingBrand is null) { _modalIsFabricant = false; RebuildModalFields(); BuildModalTypePanel(); }
         };
         btnMix.GestureRecognizers.Add(tapMix);
 
@@ -1051,13 +1054,15 @@ public partial class FabricantsPage : ContentPage
                 return;
             }
 
+            // La modale ne montre que le nom et le pseudo : une fiche modifiée garde le reste
             bool saved = _editingBrand is null
                 ? Database.Instance.TryAddProduct(
                     nom, EntryPseudo.Text?.Trim() ?? "", 9.90m, 5, 10m, 30,
                     famille: "Arôme", isMixo: true)
-                : Database.Instance.UpdateProduct(
-                    _editingBrand.Id, nom, EntryPseudo.Text?.Trim() ?? "", 9.90m, 5, 10m, 30,
-                    famille: "Arôme", isMixo: true);
+                : _allProducts.FirstOrDefault(p => p.Id == _editingBrand.Id) is { } produit
+                  && Database.Instance.UpdateProduct(
+                    _editingBrand.Id, nom, EntryPseudo.Text?.Trim() ?? "", produit.Prix, produit.Dosage, produit.Contenance, produit.Maturation,
+                    famille: produit.Famille, isMixo: produit.IsMixo);
 
             if (saved) HandleFirstSave();
             else await DisplayAlert("Erreur", "Impossible de sauvegarder.", "OK");
