@@ -68,6 +68,16 @@ public class RecettesTests
         Assert.Equal(("Partage R3", "Fraise : 60 %\nMenthe : 40 %", ""), (page.Nom, page.Composition, page.Desc));
     }
 
+    [Fact]
+    public void Le_filtre_de_categorie_du_stock_garde_la_recherche()
+    {
+        using (var db = DatabaseService.Ouvrir())
+            db.InsertAll(new[] { new Ingredient { Nom = "Cerise R4", Type = "Arôme", IsDiy = true }, new Ingredient { Nom = "Poire R4", Type = "Arôme", IsDiy = true } });
+        var vu = TestApp.Show(new FormulationPage()).RunAll("type SearchStock cerise r4", "tap BtnStockDiy", "show");
+        Assert.Contains("Cerise R4", vu);
+        Assert.DoesNotContain("Poire R4", vu);
+    }
+
     static int Nombre<T>(Task<List<T>> liste) => liste.Result.Count;
 
     // Ce que montre la formule : nom, %, ml et g de chaque ligne, puis les totaux

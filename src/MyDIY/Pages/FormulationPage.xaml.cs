@@ -743,20 +743,20 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     private void OnCatDiyClicked(object sender, EventArgs e)
     {
         CategorieActive = "DIY";
-        BtnCatDIY.Style = (Style)Resources["CatChip"];
+        BtnCatDIY.Style = (Style)Resources["TabChip"];
         BtnCatDIY.BackgroundColor = ColorLab("LabAccent");
         BtnCatDIY.TextColor = Colors.White;
-        BtnCatMixo.Style = (Style)Resources["CatChip"];
+        BtnCatMixo.Style = (Style)Resources["TabChip"];
         BtnCatMixo.BackgroundColor = Colors.White;
         BtnCatMixo.TextColor = ColorLab("LabMuted");
     }
     private void OnCatMixoClicked(object sender, EventArgs e)
     {
         CategorieActive = "Mixologie";
-        BtnCatDIY.Style = (Style)Resources["CatChip"];
+        BtnCatDIY.Style = (Style)Resources["TabChip"];
         BtnCatDIY.BackgroundColor = Colors.White;
         BtnCatDIY.TextColor = ColorLab("LabMuted");
-        BtnCatMixo.Style = (Style)Resources["CatChip"];
+        BtnCatMixo.Style = (Style)Resources["TabChip"];
         BtnCatMixo.BackgroundColor = ColorLab("LabAccent");
         BtnCatMixo.TextColor = Colors.White;
     }
@@ -790,6 +790,10 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     private void AppliquerFiltreCategorie()
     {
         IEnumerable<Ingredient> q = _tousIngredients;
+        var recherche = SearchStock.Text?.ToLower().Trim() ?? "";
+        if (recherche.Length > 0)
+            q = q.Where(i => i.Nom.ToLower().Contains(recherche)
+                          || (i.Categorie ?? "").ToLower().Contains(recherche));
         if (_categorieFiltre != "Tous")
             q = q.Where(i => i.Categorie == _categorieFiltre);
         StockFiltré.Clear();
