@@ -166,6 +166,7 @@ public partial class AromesPage : ContentPage
                     : (_isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#9A3412") : Microsoft.Maui.Graphics.Color.FromArgb("#00BFA5"));
             Aromates.Add(arom);
         }
+        LblCount.Text = Aromates.Count.ToString();
     }
 
     private void RefreshAromeTags()
@@ -431,7 +432,7 @@ public partial class AromesPage : ContentPage
 
     private void OnModalClose(object? sender, EventArgs e) => AddModal.IsVisible = false;
 
-    private void OnConfirmAdd(object? sender, EventArgs e)
+    private async void OnConfirmAdd(object? sender, EventArgs e)
     {
         if (string.IsNullOrWhiteSpace(EntryNom.Text))
         {
@@ -442,20 +443,28 @@ public partial class AromesPage : ContentPage
         int quantiteStock = int.TryParse(EntryQuantite.Text, out int q) ? q : 10;
         double dosage = double.TryParse(EntryDosage.Text, out double d) ? d : 5;
 
-        _ = _db.AddAromeAsync(new Ingredient
+        try
         {
-            Nom = EntryNom.Text,
-            Type = "Arôme",
-            Marque = string.IsNullOrWhiteSpace(EntryMarque.Text) ? "DIY Maison" : EntryMarque.Text,
-            FamilleArome = SelectedFamilleAdd,
-            QuantiteStock = quantiteStock,
-            StockAlerteSeuil = 10,
-            DosageRecommande = dosage,
-            Quantite = 0,
-            Notes = EntryDescription.Text,
-            EstPremium = false,
-            IsDiy = _isDiy
-        });
+            await _db.AddAromeAsync(new Ingredient
+            {
+                Nom = EntryNom.Text,
+                Type = "Arôme",
+                Marque = string.IsNullOrWhiteSpace(EntryMarque.Text) ? "DIY Maison" : EntryMarque.Text,
+                FamilleArome = SelectedFamilleAdd,
+                QuantiteStock = quantiteStock,
+                StockAlerteSeuil = 10,
+                DosageRecommande = dosage,
+                Quantite = 0,
+                Notes = EntryDescription.Text,
+                EstPremium = false,
+                IsDiy = _isDiy
+            });
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlertAsync("Erreur", ex.Message, "OK");
+            return;
+        }
 
         AddModal.IsVisible = false;
         LoadData();

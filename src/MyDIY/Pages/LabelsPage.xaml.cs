@@ -85,12 +85,19 @@ public partial class LabelsPage : ContentPage
     private async void OnPrintClicked(object sender, EventArgs e)
     {
         var (w, h) = Dimensions();
-        var path = Path.Combine(FileSystem.CacheDirectory, "etiquette.pdf");
-        File.WriteAllBytes(path, EtiquettePdf(w, h, PreviewName.Text, PreviewNicotine.Text, PreviewMix.Text,
-            $"Fabriqué le : {PreviewDate.Text}", $"Steep : {PreviewSteep.Text}"));
+        try
+        {
+            var path = Path.Combine(FileSystem.CacheDirectory, "etiquette.pdf");
+            File.WriteAllBytes(path, EtiquettePdf(w, h, PreviewName.Text, PreviewNicotine.Text, PreviewMix.Text,
+                $"Fabriqué le : {PreviewDate.Text}", $"Steep : {PreviewSteep.Text}"));
 
-        await DisplayAlert("Impression", $"Génération du PDF au format {w}mm x {h}mm...", "OK");
-        await Launcher.OpenAsync(new OpenFileRequest($"Étiquette {PreviewName.Text}", new ReadOnlyFile(path)));
+            await DisplayAlert("Impression", $"Génération du PDF au format {w}mm x {h}mm...", "OK");
+            await Launcher.OpenAsync(new OpenFileRequest($"Étiquette {PreviewName.Text}", new ReadOnlyFile(path)));
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlert("Erreur", ex.Message, "OK");
+        }
     }
 
     // PDF d'une page à la taille de l'étiquette (1 mm = 72 / 25,4 points), un texte par ligne en Helvetica
