@@ -801,19 +801,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     }
     private void OnStockSearchChanged(object? sender, TextChangedEventArgs e)
     {
-        var q = e.NewTextValue?.ToLower().Trim() ?? "";
-        var r = DataService.Instance.ObtenirIngredients();
-        if (q.Length > 0)
-        {
-            r = new ObservableCollection<Ingredient>(r
-                .Where(i => i.Nom.ToLower().Contains(q)
-                         || (i.Categorie ?? "").ToLower().Contains(q)));
-        }
-        if (_categorieFiltre != "Tous")
-            r = new ObservableCollection<Ingredient>(r
-                .Where(i => i.Categorie == _categorieFiltre));
-        StockFiltré.Clear();
-        foreach (var i in r) StockFiltré.Add(i);
+        _tousIngredients = DataService.Instance.ObtenirIngredients();
+        AppliquerFiltreCategorie();
     }
     private void OnStockFilterAll(object sender, EventArgs e)
     {
