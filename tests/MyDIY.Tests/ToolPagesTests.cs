@@ -89,12 +89,6 @@ public class ToolPagesTests
     }
 
     [Fact]
-    public void SafetyChecker_meca_serie_garde_8_4_V()
-    {
-        Assert.Contains("Label LblVoltageDrop 8.40 V\n", Shown(new SafetyCheckerPage(), "tap Méca Série"));
-    }
-
-    [Fact]
     public void SafetyChecker_regule_suit_la_puissance_du_build()
     {
         // 20 W sur 0,5 Ω : V = √(20 × 0,5) = 3,16 V, I = 6,3 A
@@ -109,6 +103,7 @@ public class ToolPagesTests
     {
         // 8,4 V sur 0,3 Ω = 28 A, au-delà des 20 A que porte chaque batterie en série
         var shown = Shown(new SafetyCheckerPage(), "tap Méca Série", "tap 3+");
+        Assert.Contains("Label LblVoltageDrop 8.40 V\n", shown);
         Assert.Contains("Label LblGlobalStatus Build DANGEREUX\n", shown);
         Assert.Contains("Label LblMinOhm 0.42 Ω\n", shown);
         Assert.Contains("Label LblBattLife ~11 min\n", shown);
