@@ -256,9 +256,6 @@ public partial class AromesPage : ContentPage
             chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { if (SelectedMarques.Contains(marque!)) SelectedMarques.Remove(marque!); else SelectedMarques.Add(marque!); FilterList(); RefreshAromeTags(); }) });
             TagsMarques.Children.Add(chip);
         }
-
-        // Update badge count
-        LblCount.Text = Aromates.Count.ToString();
     }
     private void OnSearchTextChanged(object? sender, TextChangedEventArgs e)
     {
