@@ -1,4 +1,4 @@
-namespace MyDIY.Helpers;
+namespace MyDIY;
 
 public class OptionSelect
 {

@@ -1,4 +1,4 @@
-namespace MyDIY.Languages;
+namespace MyDIY;
 
 // Textes de l'application
 public class LangResources

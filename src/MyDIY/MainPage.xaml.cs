@@ -1,4 +1,3 @@
-using MyDIY.Services;
 using System.Net.Http.Json;
 using System.Collections.Generic;
 

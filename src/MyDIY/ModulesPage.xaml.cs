@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using MyDIY.Services;
 namespace MyDIY;
 
 public partial class ModulesPage : ContentPage

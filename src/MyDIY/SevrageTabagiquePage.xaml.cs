@@ -1,6 +1,5 @@
 using System.Text.Json;
 using Microsoft.Maui.Controls.Shapes;
-using MyDIY.Models;
 
 namespace MyDIY;
 

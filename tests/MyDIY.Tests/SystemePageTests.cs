@@ -1,4 +1,3 @@
-using MyDIY.Resources.Services;
 
 namespace MyDIY.Tests;
 

@@ -2,8 +2,6 @@ using System;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
-using MyDIY.Models;
-using MyDIY.Services;
 
 namespace MyDIY;
 

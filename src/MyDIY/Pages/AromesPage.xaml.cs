@@ -1,5 +1,3 @@
-using MyDIY.Services;
-using MyDIY.Models;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics;
-using MyDIY.Data;
 using System.Globalization;
 
 namespace MyDIY;

@@ -1,5 +1,3 @@
-using MyDIY.Models;
-using MyDIY.Services;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 

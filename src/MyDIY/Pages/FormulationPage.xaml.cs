@@ -1,5 +1,3 @@
-using MyDIY.Models;
-using MyDIY.Services;
 using Microsoft.Maui.Controls.Shapes;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using MyDIY.Models;
 
 namespace MyDIY;
 

@@ -1,7 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
-using MyDIY.Data;
-using MyDIY.Models;
 
 namespace MyDIY;
 

@@ -1,7 +1,4 @@
-using Maui.Essentials.Resources.Services;
 using Microsoft.Maui.Controls.Shapes;
-using MyDIY.Languages;
-using MyDIY.Resources.Services;
 using System.Collections.ObjectModel;
 using System.Net.Http;
 using System.Text.Json;

@@ -1,7 +1,6 @@
 using System.Net.Http.Json;
-using Maui.Essentials.Resources.Services;
 
-namespace MyDIY.Resources.Services;
+namespace MyDIY;
 
 // Réponse du serveur de licences
 public class LicenceResult

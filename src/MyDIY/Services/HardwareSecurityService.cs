@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace MyDIY.Resources.Services;
+namespace MyDIY;
 
 // Empreinte de l'appareil, envoyée avec la clé de licence
 public class HardwareSecurityService

@@ -1,4 +1,4 @@
-namespace MyDIY.Resources.Services;
+namespace MyDIY;
 
 public class LicencePrivileges
 {

@@ -1,7 +1,6 @@
 using System.Text.Json;
-using MyDIY.Languages;
 
-namespace MyDIY.Resources.Services;
+namespace MyDIY;
 
 public class MyDIYUser
 {

@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace Maui.Essentials.Resources.Services;
+namespace MyDIY;
 
 // Petites retouches des adresses ; une adresse bien formée reste telle quelle
 public static class UrlFixExtensions

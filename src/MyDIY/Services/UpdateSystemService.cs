@@ -1,7 +1,6 @@
 using System.Text.Json;
-using Maui.Essentials.Resources.Services;
 
-namespace MyDIY.Resources.Services;
+namespace MyDIY;
 
 // Vérification et téléchargement des mises à jour sur le serveur MyDIY
 public class UpdateSystemService
