@@ -40,7 +40,7 @@ public partial class SevrageTabagiquePage : ContentPage
         TabsPanel.Children.Clear();
         for (int i = 0; i < Tabs.Length; i++)
         {
-            var (icon, label, color) = Tabs[i];
+            var (label, icon, color) = Tabs[i];
             bool isActive = i == _activeTab;
             var border = new Border
             {
@@ -52,7 +52,7 @@ public partial class SevrageTabagiquePage : ContentPage
             };
             border.Content = new Label
             {
-                Text = $"{label} {icon}", FontSize = 12,
+                Text = $"{icon} {label}", FontSize = 12,
                 FontAttributes = isActive ? FontAttributes.Bold : FontAttributes.None,
                 TextColor = isActive ? Colors.White : Color.FromArgb("#475569")
             };
