@@ -191,7 +191,6 @@ public partial class SevrageTabagiquePage : ContentPage
         foreach (var (jours, icon, titre, desc) in jalons)
         {
             bool atteint  = joursActuels >= jours;
-            bool prochain = !atteint && JalonsPanel.Children.Count == jalons.Where(j => joursActuels >= j.Item1).Count() * 2;
 
             var grid = new Grid
             {
@@ -249,10 +248,9 @@ public partial class SevrageTabagiquePage : ContentPage
                 Padding         = new Thickness(10, 6),
                 Content         = new Label { Text = h, FontSize = 20 }
             };
-            var capH = h;
             chip.GestureRecognizers.Add(new TapGestureRecognizer
             {
-                Command = new Command(() => { _humeurJour = capH; BuildHumeurSelector(); })
+                Command = new Command(() => { _humeurJour = h; BuildHumeurSelector(); })
             });
             HumeurPanel.Children.Add(chip);
         }

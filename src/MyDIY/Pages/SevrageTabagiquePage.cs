@@ -102,8 +102,7 @@ public partial class SevrageTabagiquePage : ContentPage
                 FontAttributes = active ? FontAttributes.Bold : FontAttributes.None,
                 TextColor = active ? Colors.White : Color.FromArgb("#475569")
             };
-            string cap = type;
-            border.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { _typeFumeur = cap; BuildTypesFumeurs(); RefreshAll(); }) });
+            border.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { _typeFumeur = type; BuildTypesFumeurs(); RefreshAll(); }) });
             TypeFumeurPanel.Children.Add(border);
         }
     }
