@@ -357,7 +357,7 @@ public partial class SevrageTabagiquePage : ContentPage
                 "L'hippocampe (mémoire) et le cortex préfrontal (prise de décision) se régénèrent. Des études IRM montrent une augmentation de la densité de matière grise dès 3 mois d'arrêt. Votre cerveau récupère littéralement."),
         };
 
-        foreach (var (icon, titre, borderColor, bgColor, contenu) in explications)
+        foreach (var (icon, titre, color, bgColor, contenu) in explications)
         {
             var card = new Border
             {
@@ -378,7 +378,7 @@ public partial class SevrageTabagiquePage : ContentPage
                 Text = titre,
                 FontSize = 13,
                 FontAttributes = FontAttributes.Bold,
-                TextColor = Color.FromArgb(borderColor)
+                TextColor = Color.FromArgb(color)
             });
             t.Children.Add(new Label
             {
