@@ -31,8 +31,8 @@ public partial class SevragePage : ContentPage
 
         int nbPaliers = (int)Math.Ceiling(dureeTotal / palier);
         if (nbPaliers < 1) nbPaliers = 1;
-        double derivative = actuelle - objectif;
-        double perPalier = nbPaliers > 0 ? derivative / nbPaliers : 0;
+        double reductionTotale = actuelle - objectif;
+        double perPalier = nbPaliers > 0 ? reductionTotale / nbPaliers : 0;
 
         LblNbPaliers.Text = nbPaliers.ToString();
         LblReductionParPalier.Text = $"{perPalier:F1} mg";
@@ -69,7 +69,7 @@ public partial class SevragePage : ContentPage
             };
 
             // Semaines range
-            var semaineBcg = new Border
+            var semaineBadge = new Border
             {
                 BackgroundColor = Color.FromArgb("#F8FAFC"),
                 Stroke = Color.FromArgb("#E2E8F0"),
@@ -77,7 +77,7 @@ public partial class SevragePage : ContentPage
                 StrokeShape = new Microsoft.Maui.Controls.Shapes.RoundRectangle { CornerRadius = 8 },
                 Padding = new Thickness(6, 4),
             };
-            semaineBcg.Content = new Label
+            semaineBadge.Content = new Label
             {
                 Text = $"S{semaineDeb}→S{semaineFin}",
                 FontSize = 10,
@@ -86,7 +86,7 @@ public partial class SevragePage : ContentPage
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center,
             };
-            row.Add(semaineBcg, 0, 0);
+            row.Add(semaineBadge, 0, 0);
 
             // Barre de progression
             double progress = actuelle > 0 ? debut / actuelle : 0;
