@@ -356,10 +356,9 @@ public partial class GlossaireMoleculairePage : ContentPage
                 FontAttributes = isActive ? FontAttributes.Bold : FontAttributes.None,
                 TextColor = isActive ? Colors.White : Color.FromArgb("#475569"),
             };
-            var capFam = cat;
             chip.GestureRecognizers.Add(new TapGestureRecognizer
             {
-                Command = new Command(() => { _filtreActif = capFam; BuildFamilles(); RefreshList(); }),
+                Command = new Command(() => { _filtreActif = cat; BuildFamilles(); RefreshList(); }),
             });
             FamillePanel.Children.Add(chip);
         }

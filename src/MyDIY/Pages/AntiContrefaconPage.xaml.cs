@@ -180,12 +180,11 @@ namespace MyDIY
                 });
                 card.Content = inner;
 
-                var marqueCapture = b;
                 card.GestureRecognizers.Add(new TapGestureRecognizer
                 {
                     Command = new Command(() =>
                     {
-                        _selected = marqueCapture;
+                        _selected = b;
                         BuildMarquesPanel();
                         ShowResult();
                     })

@@ -73,11 +73,10 @@ public partial class EncyclopedieSubstancesPage : ContentPage
                     TextColor      = fg,
                 },
             };
-            string valCapture = val;
             var tap = new TapGestureRecognizer();
             tap.Tapped += (_, _) =>
             {
-                _catFilter = valCapture;
+                _catFilter = val;
                 BuildCatTags();
                 ApplyFilter();
             };
