@@ -6,12 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using static MyDIY.MainPage;
-
-#if WINDOWS
-using Microsoft.UI.Dispatching;   // DispatcherQueue
-using Microsoft.UI.Xaml;          // DispatcherTimer
-#endif
 
 namespace MyDIY
 {
