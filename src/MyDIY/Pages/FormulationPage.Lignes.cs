@@ -72,7 +72,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         champ.TextChanged += (s, e) =>
         {
             // Seule la saisie compte : ni la création de la ligne, ni les recalculs
-            if (_updatingFrom == 1 || e.OldTextValue == null || !double.TryParse(e.NewTextValue, out var v)) return;
+            if (_recalculEnCours || e.OldTextValue == null || !double.TryParse(e.NewTextValue, out var v)) return;
             Saisir(field, v, (RecipeLine)champ.BindingContext);
         };
         return champ;
@@ -80,8 +80,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     private void Saisir(string field, double v, RecipeLine line)
     {
         Dispatch(field, v, line);
-        _updatingFrom = 1;
+        _recalculEnCours = true;
         try { MettreAJourTotaux(); }
-        finally { _updatingFrom = 0; }
+        finally { _recalculEnCours = false; }
     }
 }

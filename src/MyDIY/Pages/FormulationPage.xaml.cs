@@ -29,7 +29,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
 
     // Stock filter
     private string _categorieFiltre = "Tous";
-    private double _updatingFrom = 0;  // guard against infinite recursion
+    private bool _recalculEnCours;  // guard against infinite recursion
 
     // ── Contrôles nommés ─────────────────────────────────────
     private Entry EntryNomRecette;
@@ -671,8 +671,8 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
     // ── Recalcul depuis la formule (% → tout) ────────────
     private void RecalculerDepuisPourcentages()
     {
-        if (_updatingFrom == 1) return;
-        _updatingFrom = 1;
+        if (_recalculEnCours) return;
+        _recalculEnCours = true;
         try
         {
             var volume = TotalVolume;
@@ -683,15 +683,15 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
                 line.GramsRequis = line.VolumeDispenseMl * 0.92;
             }
         }
-        finally { _updatingFrom = 0; }
+        finally { _recalculEnCours = false; }
     }
 
     // ── Dispatch générique ────────────────────────────────
     // field: "PCT" | "ML" | "G"
     private void Dispatch(string field, double value, RecipeLine line)
     {
-        if (_updatingFrom == 1 || value <= 0) return;
-        _updatingFrom = 1;
+        if (_recalculEnCours || value <= 0) return;
+        _recalculEnCours = true;
         try
         {
             if (field == "PCT")
@@ -712,7 +712,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
                 line.VolumeDispenseMl = value / 0.92;
             }
         }
-        finally { _updatingFrom = 0; }
+        finally { _recalculEnCours = false; }
     }
 
     // ── Totaux ───────────────────────────────────────────────
