@@ -3,8 +3,6 @@ using System.Runtime.CompilerServices;
 
 namespace MyDIY;
 
-// ── QueryProperty : reçoit "id" depuis Shell ───────────────────────────
-[QueryProperty(nameof(RecetteId), "id")]
 public partial class FormulationPage : ContentPage, INotifyPropertyChanged
 {
     // ── Saisie en cours ──────────────────────────────────────

@@ -840,7 +840,7 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
         btn.Style = (Style)Resources["CatChip"];
         btn.BackgroundColor = Colors.White;
         btn.TextColor = ColorLab("LabMuted");
-        btn.BorderColor = new Color(0.8862745f, 0.9098039f, 0.9411765f, 1f);
+        btn.BorderColor = Color.FromArgb("#E2E8F0");
     }
 
     // ── Sauvegarde ───────────────────────────────────────────
@@ -885,10 +885,10 @@ public partial class FormulationPage : ContentPage, INotifyPropertyChanged
                 "Sauvegardé", $"'{nom}' enregistré !", "OK");
             await Navigation.PopAsync();
         }
-        catch (Exception ex3)
+        catch (Exception ex)
         {
             await Shell.Current.DisplayAlertAsync(
-                "Erreur", ex3.Message, "OK");
+                "Erreur", ex.Message, "OK");
         }
     }
 }
