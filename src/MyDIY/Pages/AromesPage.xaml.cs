@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Microsoft.Maui.Controls;
-using MMAlert = Microsoft.Maui.Controls.Application;
 
 namespace MyDIY;
 
@@ -212,7 +211,7 @@ public partial class AromesPage : ContentPage
                 chip.Stroke = Microsoft.Maui.Controls.Brush.Transparent;
                 chip.BackgroundColor = _isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#FDF2F8") : Microsoft.Maui.Graphics.Color.FromArgb("#F5F3FF");
             }
-            chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { ToggleFamilleEnum(fam); FilterList(); RefreshAromeTags(); }) });
+            chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { ToggleFamille(fam); FilterList(); RefreshAromeTags(); }) });
             TagsFamilles.Children.Add(chip);
         }
 
@@ -261,7 +260,7 @@ public partial class AromesPage : ContentPage
         FilterList();
     }
 
-    private void ToggleFamilleEnum(string fam)
+    private void ToggleFamille(string fam)
     {
         if (SelectedFamilles.Contains(fam))
             SelectedFamilles.Remove(fam);
@@ -362,7 +361,7 @@ public partial class AromesPage : ContentPage
         if (Shell.Current != null)
             Shell.Current.GoToAsync("//CataloguePage");
         else
-            MMAlert.Current?.MainPage = new NavigationPage(new FabricantsPage());
+            Application.Current?.MainPage = new NavigationPage(new FabricantsPage());
     }
 
     private void OnAddClicked(object? sender, EventArgs e)
