@@ -194,7 +194,7 @@ public partial class AromesPage : ContentPage
         if (allSelected)
         {
             allChip.Stroke = Microsoft.Maui.Controls.Brush.Transparent;
-            allChip.BackgroundColor = _isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#FDF2F8") : Microsoft.Maui.Graphics.Color.FromArgb("#F5F3FF");
+            allChip.BackgroundColor = _isDiy ? DiyLight : MixLight;
         }
         var allTap = new TapGestureRecognizer();
         allTap.Tapped += (s, e) => { SelectedFamilles.Clear(); FilterList(); RefreshAromeTags(); };
@@ -209,7 +209,7 @@ public partial class AromesPage : ContentPage
             if (isSelected)
             {
                 chip.Stroke = Microsoft.Maui.Controls.Brush.Transparent;
-                chip.BackgroundColor = _isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#FDF2F8") : Microsoft.Maui.Graphics.Color.FromArgb("#F5F3FF");
+                chip.BackgroundColor = _isDiy ? DiyLight : MixLight;
             }
             chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { ToggleFamille(fam); FilterList(); RefreshAromeTags(); }) });
             TagsFamilles.Children.Add(chip);
@@ -248,7 +248,7 @@ public partial class AromesPage : ContentPage
             if (isSelected)
             {
                 chip.Stroke = Microsoft.Maui.Controls.Brush.Transparent;
-                chip.BackgroundColor = _isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#FDF2F8") : Microsoft.Maui.Graphics.Color.FromArgb("#F5F3FF");
+                chip.BackgroundColor = _isDiy ? DiyLight : MixLight;
             }
             chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { if (SelectedMarques.Contains(marque!)) SelectedMarques.Remove(marque!); else SelectedMarques.Add(marque!); FilterList(); RefreshAromeTags(); }) });
             TagsMarques.Children.Add(chip);
@@ -324,36 +324,36 @@ public partial class AromesPage : ContentPage
     private void UpdateWorldButtons()
     {
         if (BtnDiy is null || BtnMix is null) return;
-        SetBack(BtnDiy, _isDiy, Microsoft.Maui.Graphics.Color.FromArgb("#EC4899"));
-        SetBack(BtnMix, !_isDiy, Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6"));
+        SetBack(BtnDiy, _isDiy, DiyAccent);
+        SetBack(BtnMix, !_isDiy, MixAccent);
         BtnDiy.TextColor = _isDiy ? Microsoft.Maui.Graphics.Colors.White : Microsoft.Maui.Graphics.Color.FromArgb("#64748B");
         BtnMix.TextColor = !_isDiy ? Microsoft.Maui.Graphics.Colors.White : Microsoft.Maui.Graphics.Color.FromArgb("#64748B");
         if (!_isDiy)
         {
             LblSubtitle.Text = "Catalogue Terminal — arômes finis";
-            BtnAjouter.BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6");
-            ModalHeader.BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6");
+            BtnAjouter.BackgroundColor = MixAccent;
+            ModalHeader.BackgroundColor = MixAccent;
         }
         else
         {
             LblSubtitle.Text = "Catalogue DIY — arômes concentrés";
-            BtnAjouter.BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#EC4899");
-            ModalHeader.BackgroundColor = Microsoft.Maui.Graphics.Color.FromArgb("#EC4899");
+            BtnAjouter.BackgroundColor = DiyAccent;
+            ModalHeader.BackgroundColor = DiyAccent;
         }
 
         // Update sidebar accent bar
         SidebarAccentBar.Color = _isDiy
-            ? Microsoft.Maui.Graphics.Color.FromArgb("#EC4899")
-            : Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6");
+            ? DiyAccent
+            : MixAccent;
         CountBadge.BackgroundColor = _isDiy
-            ? Microsoft.Maui.Graphics.Color.FromArgb("#FDF2F8")
-            : Microsoft.Maui.Graphics.Color.FromArgb("#F5F3FF");
+            ? DiyLight
+            : MixLight;
         CountBadge.Stroke = _isDiy
-            ? Microsoft.Maui.Graphics.Color.FromArgb("#FBCFE8")
-            : Microsoft.Maui.Graphics.Color.FromArgb("#DDD6FE");
+            ? DiyBorder
+            : MixBorder;
         LblCount.TextColor = _isDiy
-            ? Microsoft.Maui.Graphics.Color.FromArgb("#EC4899")
-            : Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6");
+            ? DiyAccent
+            : MixAccent;
     }
 
     private void OnBackClicked(object? sender, EventArgs e)
@@ -376,7 +376,7 @@ public partial class AromesPage : ContentPage
         EntryDescription.Text = string.Empty;
 
         // Update modal header color based on world
-        var accentColor = _isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#EC4899") : Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6");
+        var accentColor = _isDiy ? DiyAccent : MixAccent;
         var subtitleText = _isDiy ? "🧪 Ajouter un arôme DIY" : "🍹 Ajouter un arôme Mixology";
         ModalHeader.BackgroundColor = accentColor;
         ModalTitle.Text = subtitleText;
@@ -401,7 +401,7 @@ public partial class AromesPage : ContentPage
             Margin = new Microsoft.Maui.Thickness(0, 0, 6, 6),
             Stroke = isSelected ? accent : Microsoft.Maui.Graphics.Color.FromArgb("#E2E8F0"),
             BackgroundColor = isSelected
-                ? Microsoft.Maui.Graphics.Color.FromArgb(accent.ToArgbHex()).WithAlpha(0.1f)
+                ? accent.WithAlpha(0.1f)
                 : Microsoft.Maui.Graphics.Color.FromArgb("#F8FAFC"),
             Content = new Label
             {
@@ -418,7 +418,7 @@ public partial class AromesPage : ContentPage
         {
             var isSelected = SelectedFamilleAdd == fam;
             var chip = MakeFamilleChip(AromesFilterDefinitions.GetFamilleDisplay(fam), isSelected,
-                _isDiy ? Microsoft.Maui.Graphics.Color.FromArgb("#EC4899") : Microsoft.Maui.Graphics.Color.FromArgb("#8B5CF6"));
+                _isDiy ? DiyAccent : MixAccent);
             chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { SelectedFamilleAdd = fam; RefreshFamilleSelector(); }) });
             FamilleSelector.Children.Add(chip);
         }
