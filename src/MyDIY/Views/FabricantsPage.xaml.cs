@@ -1062,7 +1062,7 @@ public partial class FabricantsPage : ContentPage
                     _editingBrand.Id, nom, EntryPseudo.Text?.Trim() ?? "", produit.Prix, produit.Dosage, produit.Contenance, produit.Maturation,
                     famille: produit.Famille, isMixo: produit.IsMixo);
 
-            if (saved) HandleFirstSave();
+            if (saved) HandleSaved();
             else await DisplayAlert("Erreur", "Impossible de sauvegarder.", "OK");
         }
         else
@@ -1076,18 +1076,18 @@ public partial class FabricantsPage : ContentPage
 
             if (_editingBrand is null)
             {
-                if (Database.Instance.TryAddBrand(nom)) HandleFirstSave();
+                if (Database.Instance.TryAddBrand(nom)) HandleSaved();
                 else await DisplayAlert("Erreur", "Impossible d'enregistrer la marque.", "OK");
             }
             else if (_editingBrand.Id == -1)
             {
                 Database.Instance.AddBrandAlias(_editingBrand.FabricantPrincipalId!.Value, nom);
-                HandleFirstSave();
+                HandleSaved();
             }
             else
             {
                 Database.Instance.UpdateBrand(_editingBrand.Id, nom);
-                HandleFirstSave();
+                HandleSaved();
             }
         }
     }
@@ -1099,7 +1099,7 @@ public partial class FabricantsPage : ContentPage
     }
 
     // Après chaque enregistrement réussi : fermer la modale et recharger les listes
-    private void HandleFirstSave()
+    private void HandleSaved()
     {
         OnCloseModal(null, EventArgs.Empty);
         LoadData();
