@@ -27,10 +27,10 @@ public partial class AromesPage : ContentPage
         AromesList.ItemsSource = Aromates;
     }
 
-    static void SetBack(Button b, bool back, Microsoft.Maui.Graphics.Color accent)
+    static void SetActiveBackground(Button b, bool active, Microsoft.Maui.Graphics.Color accent)
     {
         if (b is null) return;
-        b.BackgroundColor = back ? accent : Microsoft.Maui.Graphics.Colors.Transparent;
+        b.BackgroundColor = active ? accent : Microsoft.Maui.Graphics.Colors.Transparent;
     }
 
     protected override async void OnAppearing()
@@ -324,8 +324,8 @@ public partial class AromesPage : ContentPage
     private void UpdateWorldButtons()
     {
         if (BtnDiy is null || BtnMix is null) return;
-        SetBack(BtnDiy, _isDiy, DiyAccent);
-        SetBack(BtnMix, !_isDiy, MixAccent);
+        SetActiveBackground(BtnDiy, _isDiy, DiyAccent);
+        SetActiveBackground(BtnMix, !_isDiy, MixAccent);
         BtnDiy.TextColor = _isDiy ? Microsoft.Maui.Graphics.Colors.White : Microsoft.Maui.Graphics.Color.FromArgb("#64748B");
         BtnMix.TextColor = !_isDiy ? Microsoft.Maui.Graphics.Colors.White : Microsoft.Maui.Graphics.Color.FromArgb("#64748B");
         if (!_isDiy)
