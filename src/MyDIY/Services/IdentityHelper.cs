@@ -20,7 +20,7 @@ public static class IdentityHelper
         try
         {
             using var client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
-            var response = await client.PostAsJsonAsync($"{MauiProgram.DevUrl.TrimEnd('/')}/api/licence/activate".lfix().nfix(),
+            var response = await client.PostAsJsonAsync($"{MauiProgram.DevUrl.TrimEnd('/')}/api/licence/activate".FixSpacesAndBackslashes().FixDoubleSlashes(),
                 new { key, hardware_id = HardwareSecurityService.Instance.HardwareID });
             var result = await response.Content.ReadFromJsonAsync<LicenceResult>();
             LicenceDecoderService.Instance.Decode(result);

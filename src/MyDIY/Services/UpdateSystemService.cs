@@ -22,7 +22,7 @@ public class UpdateSystemService
     {
         try
         {
-            var json = await _client.GetStringAsync($"{MauiProgram.DevUrl.TrimEnd('/')}/api_mydiy/version.json".lfix().nfix());
+            var json = await _client.GetStringAsync($"{MauiProgram.DevUrl.TrimEnd('/')}/api_mydiy/version.json".FixSpacesAndBackslashes().FixDoubleSlashes());
             var manifest = JsonSerializer.Deserialize<UpdateInfo>(json, new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
             if (Version.Parse(manifest.Latest_Version) > Version.Parse(CurrentVersion))
                 return new UpdateCheckResult { HasUpdate = true, Manifest = manifest, Message = $"Version {manifest.Latest_Version} disponible" };
@@ -37,7 +37,7 @@ public class UpdateSystemService
     // Télécharge le paquet dans le cache puis le confie au système pour l'installation
     public async Task DownloadAndInstallUpdateAsync(UpdateInfo manifest)
     {
-        var url = manifest.download_url.lfix().nfix();
+        var url = manifest.download_url.FixSpacesAndBackslashes().FixDoubleSlashes();
         var path = Path.Combine(FileSystem.CacheDirectory, Path.GetFileName(new Uri(url).LocalPath));
         await File.WriteAllBytesAsync(path, await _client.GetByteArrayAsync(url));
         await Launcher.OpenAsync(new OpenFileRequest($"MyDIY v{manifest.Latest_Version}", new ReadOnlyFile(path)));

@@ -6,8 +6,8 @@ namespace MyDIY;
 public static class UrlFixExtensions
 {
     // Espaces autour et barres obliques inversées
-    public static string lfix(this string url) => url.Trim().Replace('\\', '/');
+    public static string FixSpacesAndBackslashes(this string url) => url.Trim().Replace('\\', '/');
 
     // Barres obliques doublées dans le chemin (pas celles de « http:// »)
-    public static string nfix(this string url) => Regex.Replace(url, "(?<!:)/{2,}", "/");
+    public static string FixDoubleSlashes(this string url) => Regex.Replace(url, "(?<!:)/{2,}", "/");
 }

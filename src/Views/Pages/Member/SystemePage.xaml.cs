@@ -75,7 +75,7 @@ public partial class SystemePage : ContentPage
             var apiVersion = UpdateSystemService.Instance.CurrentVersion;
             
             // Utiliser le nouvel endpoint API REST
-            var response = await client.GetAsync($"{baseUrl}/api/v{apiVersion}/news/".lfix().nfix());
+            var response = await client.GetAsync($"{baseUrl}/api/v{apiVersion}/news/".FixSpacesAndBackslashes().FixDoubleSlashes());
             
             if (response.IsSuccessStatusCode)
             {
@@ -137,7 +137,7 @@ public partial class SystemePage : ContentPage
             var apiVersion = UpdateSystemService.Instance.CurrentVersion;
             
             // Utiliser le nouvel endpoint API REST pour dernières versions
-            var response = await client.GetAsync($"{baseUrl}/api/v{apiVersion}/versions/latest".lfix().nfix());
+            var response = await client.GetAsync($"{baseUrl}/api/v{apiVersion}/versions/latest".FixSpacesAndBackslashes().FixDoubleSlashes());
             
             if (response.IsSuccessStatusCode)
             {
@@ -193,7 +193,7 @@ public partial class SystemePage : ContentPage
             var apiVersion = UpdateSystemService.Instance.CurrentVersion;
             
             // Utiliser le nouvel endpoint API REST pour whats-new (version actuelle)
-            var response = await client.GetAsync($"{baseUrl}/api/v{apiVersion}/versions/whats-new".lfix().nfix());
+            var response = await client.GetAsync($"{baseUrl}/api/v{apiVersion}/versions/whats-new".FixSpacesAndBackslashes().FixDoubleSlashes());
             
             if (response.IsSuccessStatusCode)
             {
