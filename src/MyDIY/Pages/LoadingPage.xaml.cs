@@ -90,12 +90,12 @@ public partial class LoadingPage : ContentPage
         {
             try
             {
-                double cardHeight = Height;
-                if (cardHeight <= 0) { await Task.Delay(200); continue; }
+                double pageHeight = Height;
+                if (pageHeight <= 0) { await Task.Delay(200); continue; }
                 ScanLine.Opacity = 0;
                 ScanLine.TranslationY = 0;
                 await ScanLine.FadeTo(0.35, 200, Easing.CubicOut);
-                await ScanLine.TranslateTo(0, cardHeight, 2400, Easing.Linear);
+                await ScanLine.TranslateTo(0, pageHeight, 2400, Easing.Linear);
                 await ScanLine.FadeTo(0, 200, Easing.CubicIn);
                 await Task.Delay(1200);
             }
