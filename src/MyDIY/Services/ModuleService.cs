@@ -7,7 +7,7 @@ public static class ModuleService
     }
 
     public static async Task InstallModuleAsync(string moduleId) {
-        await Task.Delay(2000); // Симуляция установки
+        await Task.Delay(2000); // Installation simulée
         Preferences.Set($"module_{moduleId}_installed", true);
     }
 
