@@ -47,10 +47,9 @@ public partial class ComparateurMaterielPage : ContentPage
         {
             bool active = opt == _style;
             var tag = MakeTag(opt, active, "#8B5CF6");
-            var cap = opt;
             tag.GestureRecognizers.Add(new TapGestureRecognizer
             {
-                Command = new Command(() => { _style = cap; BuildStyleSelector(); Recalc(); })
+                Command = new Command(() => { _style = opt; BuildStyleSelector(); Recalc(); })
             });
             StylePanel.Children.Add(tag);
         }
@@ -63,10 +62,9 @@ public partial class ComparateurMaterielPage : ContentPage
         {
             bool active = opt == _priorite;
             var tag = MakeTag(opt, active, "#EC4899");
-            var cap = opt;
             tag.GestureRecognizers.Add(new TapGestureRecognizer
             {
-                Command = new Command(() => { _priorite = cap; BuildPrioriteSelector(); Recalc(); })
+                Command = new Command(() => { _priorite = opt; BuildPrioriteSelector(); Recalc(); })
             });
             PrioritePanel.Children.Add(tag);
         }

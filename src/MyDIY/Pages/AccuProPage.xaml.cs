@@ -211,8 +211,7 @@ public partial class AccuProPage : ContentPage
         {
             bool sel = a.Nom == _accuSelected;
             var chip = MakeChip(a.Format + " " + a.Nom, sel, a.Color);
-            string capNom = a.Nom;
-            chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { _accuSelected = capNom; BuildAccuSelector(); RefreshDischargeCurve(); }) });
+            chip.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(() => { _accuSelected = a.Nom; BuildAccuSelector(); RefreshDischargeCurve(); }) });
             AccuSelectorPanel.Children.Add(chip);
         }
     }

@@ -88,12 +88,11 @@ public partial class CoilProPage : ContentPage
                 FontAttributes = active ? FontAttributes.Bold : FontAttributes.None,
                 TextColor = active ? Colors.White : Color.FromArgb("#475569")
             };
-            var capMat = mat;
             border.GestureRecognizers.Add(new TapGestureRecognizer
             {
                 Command = new Command(() =>
                 {
-                    _materiau = capMat.Nom;
+                    _materiau = mat.Nom;
                     BuildMateriauxPanel();
                     RefreshFicheMat();
                     RefreshAll();

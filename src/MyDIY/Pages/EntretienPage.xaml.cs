@@ -42,9 +42,8 @@ public partial class EntretienPage : ContentPage
                 FontAttributes = active ? FontAttributes.Bold : FontAttributes.None,
                 TextColor = active ? Colors.White : Color.FromArgb("#475569")
             };
-            string capture = t;
             var tap = new TapGestureRecognizer();
-            tap.Tapped += (_, _) => ApplyType(capture);
+            tap.Tapped += (_, _) => ApplyType(t);
             card.GestureRecognizers.Add(tap);
             TypePanel.Children.Add(card);
         }
@@ -114,8 +113,7 @@ public partial class EntretienPage : ContentPage
             }, 1, 0);
 
             var tap = new TapGestureRecognizer();
-            string cap = item;
-            tap.Tapped += (_, _) => { _done[cap] = !_done.TryGetValue(cap, out bool s) || !s; BuildChecklist(items); };
+            tap.Tapped += (_, _) => { _done[item] = !_done.TryGetValue(item, out bool s) || !s; BuildChecklist(items); };
             grid.GestureRecognizers.Add(tap);
             ChecklistPanel.Children.Add(grid);
         }
