@@ -293,7 +293,7 @@ public partial class CoilCalculatorPage : ContentPage
         LblWattRange.Text = $"{watts * 0.85:F0}-{watts * 1.20:F0}";
 
         UpdateSafetyBar(amps);
-        UpdateProgressBarColor(totalOhm);
+        UpdateResistanceColor(totalOhm);
     }
 
     // ── Wraps needed for target Ω ────────────────────────────────────
@@ -434,10 +434,9 @@ public partial class CoilCalculatorPage : ContentPage
         }
     }
 
-    // ── Progress Bar Color ───────────────────────────────────────────
-    private void UpdateProgressBarColor(double resistance)
+    // ── Resistance Color ─────────────────────────────────────────────
+    private void UpdateResistanceColor(double resistance)
     {
-        Color barColor = resistance < 0.2 ? AccentRed : resistance < 0.5 ? AccentWarm : AccentGreen;
-        LblResistance.TextColor = barColor;
+        LblResistance.TextColor = resistance < 0.2 ? AccentRed : resistance < 0.5 ? AccentWarm : AccentGreen;
     }
 }
