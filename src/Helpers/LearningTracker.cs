@@ -227,11 +227,11 @@ public partial class LearningTracker
     /// </summary>
     public void RecordRawSession(int nbCoils, string material, double watts, int durationSeconds)
     {
-        var sesi = History.FirstOrDefault(s => s.nbCoils == nbCoils && s.material == material);
-        if (sesi != null)
+        var session = History.FirstOrDefault(s => s.nbCoils == nbCoils && s.material == material);
+        if (session != null)
         {
-            sesi.avgWatts = (sesi.avgWatts * sesi.count + watts) / (sesi.count + 1);
-            sesi.count++;
+            session.avgWatts = (session.avgWatts * session.count + watts) / (session.count + 1);
+            session.count++;
         }
         else
         {

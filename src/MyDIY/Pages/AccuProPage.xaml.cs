@@ -36,7 +36,7 @@ public partial class AccuProPage : ContentPage
         new("Nitecore Q4",  "18650/21700/26650",         "4", "2A/slot",   "Charge ultra-rapide 2A, format compact"),
     ];
 
-    static readonly (string Nom, string E, string Color)[] Tabs =
+    static readonly (string Nom, string Emoji, string Color)[] Tabs =
     [
         ("Comparateur", "📊", "#F59E0B"),
         ("Courbes", "📉", "#3B82F6"),

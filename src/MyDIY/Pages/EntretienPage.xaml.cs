@@ -126,7 +126,7 @@ public partial class EntretienPage : ContentPage
 
         for (int idx = 0; idx < items.Length; idx++)
         {
-            var (action, freq, prio, prio_bg, prio_fg) = items[idx];
+            var (action, freq, prio, prioBg, prioFg) = items[idx];
             bool even = idx % 2 == 0;
             var row = new Grid
             {
@@ -142,8 +142,8 @@ public partial class EntretienPage : ContentPage
             };
             row.Add(new Label { Text = action, FontSize = 12, TextColor = Color.FromArgb("#1E293B"), VerticalOptions = LayoutOptions.Center }, 0, 0);
             row.Add(new Label { Text = freq, FontSize = 11, TextColor = Color.FromArgb("#64748B"), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center }, 1, 0);
-            row.Add(new Border { BackgroundColor = Color.FromArgb(prio_bg), StrokeThickness = 0, StrokeShape = new RoundRectangle { CornerRadius = 6 }, Padding = new Microsoft.Maui.Thickness(8, 3), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center,
-                Content = new Label { Text = prio, FontSize = 9, FontAttributes = FontAttributes.Bold, TextColor = Color.FromArgb(prio_fg) } }, 2, 0);
+            row.Add(new Border { BackgroundColor = Color.FromArgb(prioBg), StrokeThickness = 0, StrokeShape = new RoundRectangle { CornerRadius = 6 }, Padding = new Microsoft.Maui.Thickness(8, 3), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center,
+                Content = new Label { Text = prio, FontSize = 9, FontAttributes = FontAttributes.Bold, TextColor = Color.FromArgb(prioFg) } }, 2, 0);
             row.Add(new Label { Text = "☐", FontSize = 16, TextColor = Color.FromArgb("#CBD5E1"), HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center }, 3, 0);
             FrequencesPanel.Children.Add(row);
             FrequencesPanel.Children.Add(new BoxView { HeightRequest = 1, Color = Color.FromArgb("#F1F5F9") });
