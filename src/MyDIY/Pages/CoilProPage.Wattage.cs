@@ -153,7 +153,7 @@ public partial class CoilProPage : ContentPage
             FontAttributes = active ? FontAttributes.Bold : FontAttributes.None,
             TextColor = active ? Colors.White : Color.FromArgb("#475569")
         };
-        var border = new Border
+        return new Border
         {
             BackgroundColor = active ? Color.FromArgb(hexColor) : Colors.White,
             Stroke = active ? Color.FromArgb(hexColor) : Color.FromArgb("#E2E8F0"),
@@ -163,7 +163,6 @@ public partial class CoilProPage : ContentPage
             Margin = new Thickness(0, 0, 6, 6),
             Content = lbl
         };
-        return border;
     }
 
     private static double ParseDbl(string? s, double fb)
